@@ -1,0 +1,9 @@
+namespace Welnonor.Models
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class NotificationModel
+    {
+    }
+}
