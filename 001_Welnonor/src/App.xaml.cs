@@ -3,7 +3,7 @@ using Welnonor.Core.Extensions;
 using Welnonor.Core.Interfaces;
 using Welnonor.ViewModels;
 using Xamarin.Forms;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Plugin.Connectivity;
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
@@ -69,6 +69,7 @@ namespace Welnonor
             _navigationService.Configure(typeof(AboutPage));
             _navigationService.Configure(typeof(WelcomePage));
             _navigationService.Configure(typeof(LoginPage));
+            _navigationService.Configure(typeof(RegisterPage));
             _navigationService.Configure(typeof(SettingsPage));
             _navigationService.Configure(typeof(MapPage));
             _navigationService.Configure(typeof(ImagesAlbumPage));

@@ -17,6 +17,12 @@ namespace Welnonor.Configuration
         {
             get
             {
+                // WELNONOR_API_URL, when set, points the app at another server, such as a stand-in
+                // on this machine.
+                var url = System.Environment.GetEnvironmentVariable("WELNONOR_API_URL");
+                if (!string.IsNullOrEmpty(url))
+                    return url;
+
                 // LiveMode is a constant, so choosing the other server means editing it and
                 // rebuilding.
                 if (LiveMode)

@@ -1,5 +1,4 @@
 using GalaSoft.MvvmLight;
-using Welnonor.Models.Domain.Accounts;
 
 namespace Welnonor.Configuration
 {

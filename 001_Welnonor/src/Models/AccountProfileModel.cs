@@ -179,7 +179,7 @@ namespace Welnonor.Models
                 return "Online".Translate();
             }
 
-            var last = "Ago".Translate();
+            var last = "Ago".Translate().Fmt(string.Empty).Trim();
             var result = "";
 
             var minutes = (int) (DateTime.UtcNow - accountProfile.LastActivityDateUtc).TotalMinutes;

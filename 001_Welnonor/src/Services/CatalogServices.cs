@@ -57,7 +57,7 @@ namespace Welnonor.Services
 
             // A null reply or any code other than 2000 returns an empty list rather than null, so
             // callers can iterate the result without a null check.
-            if (response != null && response.Code == 2000)
+            if (response != null && response.Code == ResponseCode.OK)
             {
                 result = response.DeserializeTo<List<AssetModel>>();
             }
@@ -74,7 +74,7 @@ namespace Welnonor.Services
             // body. True means the service answered 2000; every other outcome, including no reply,
             // is false.
             var response = await new RestService<AddressModel>(_oAuthServerConfiguration, _accessToken).PostAsync(endPoint, asset.Address);
-            return (response != null && response.Code == 2000);
+            return (response != null && response.Code == ResponseCode.OK);
         }
 
         public async Task<bool> SaveAssetAsync(AssetModel asset)
@@ -83,7 +83,7 @@ namespace Welnonor.Services
                 .GetAbsoluteUri(ENDPOINT_POST_ASSET_SAVE).Fmt(_accessToken.AccountGuid);
 
             var response = await new RestService<AssetModel>(_oAuthServerConfiguration, _accessToken).PostAsync(endPoint, asset);
-            return (response != null && response.Code == 2000);
+            return (response != null && response.Code == ResponseCode.OK);
         }
 
         public async Task<AssetModel> GetAssetAsync(string assetGuid)
@@ -95,7 +95,7 @@ namespace Welnonor.Services
             // using the place.
             AssetModel result = null;
             var response = await new RestService<string>(_oAuthServerConfiguration, _accessToken).GetAsync(endPoint);
-            if (response != null && response.Code == 2000)
+            if (response != null && response.Code == ResponseCode.OK)
                 result = response.DeserializeTo<AssetModel>();
             return result;
         }
@@ -109,7 +109,7 @@ namespace Welnonor.Services
             // Starts empty so a failed or non-2000 reply returns an empty list instead of null.
             var result = new List<CategoryModel>();
 
-            if (response != null && response.Code == 2000)
+            if (response != null && response.Code == ResponseCode.OK)
                 result = response.DeserializeTo<List<CategoryModel>>();
             return result;
         }
@@ -123,7 +123,7 @@ namespace Welnonor.Services
             var result = AccountEntityRelationshipType.None;
             // A message that names no member of the enum leaves the result at None, so None is
             // returned both for no relationship and for an unreadable or failed reply.
-            if (response != null && response.Code == 2000)
+            if (response != null && response.Code == ResponseCode.OK)
                 Enum.TryParse(response.Message, out result);
             return result;
         }
@@ -136,7 +136,7 @@ namespace Welnonor.Services
             // A GET is used for this change; true only on a 2000 reply.
             var response = await new RestService<string>(_oAuthServerConfiguration, _accessToken).GetAsync(endPoint);
 
-            return (response != null && response.Code == 2000);
+            return (response != null && response.Code == ResponseCode.OK);
         }
 
         public async Task<bool> DelAccountAssetRelationshipAsync(string assetGuid, string accountGuid, AccountEntityRelationshipType relationship)
@@ -147,7 +147,7 @@ namespace Welnonor.Services
             // Removal is also a GET; true only on a 2000 reply.
             var response = await new RestService<string>(_oAuthServerConfiguration, _accessToken).GetAsync(endPoint);
 
-            return (response != null && response.Code == 2000);
+            return (response != null && response.Code == ResponseCode.OK);
         }
 
         public async Task<int> GetAccountAssetInteractionAsync(string assetGuid, string accountGuid, AccountEntityInteractionType interaction)
@@ -158,7 +158,7 @@ namespace Welnonor.Services
             var response = await new RestService<string>(_oAuthServerConfiguration, _accessToken).GetAsync(endPoint);
             int result = 0;
 
-            if (response != null && response.Code == 2000)
+            if (response != null && response.Code == ResponseCode.OK)
                 int.TryParse(response.Message, out result);
             return result;
         }
@@ -181,7 +181,7 @@ namespace Welnonor.Services
             var response = await new RestService<AddressModel>(_oAuthServerConfiguration, _accessToken).GetAsync(endPoint);
             decimal distance = 0;
 
-            if (response != null && response.Code == 2000)
+            if (response != null && response.Code == ResponseCode.OK)
                 decimal.TryParse(response.Message, System.Globalization.NumberStyles.Number, CultureInfo.InvariantCulture, out distance);
             return distance;
         }
@@ -196,7 +196,7 @@ namespace Welnonor.Services
 
             // Only a 2000 reply is read, and its message text must parse as a bool; any other code
             // or a null reply returns false.
-            if (response != null && response.Code == 2000)
+            if (response != null && response.Code == ResponseCode.OK)
                 result = bool.Parse(response.Message);
 
             return result;
@@ -219,7 +219,7 @@ namespace Welnonor.Services
 
             // Only the post's Id is sent, in the path; the rest of the post is not used.
             var response = await new RestService<int>(_oAuthServerConfiguration, _accessToken).DeleteAsync(endpoint);
-            return (response != null && response.Code == 2000);
+            return (response != null && response.Code == ResponseCode.OK);
         }
 
         public async Task<List<PostModel>> GetReviewsAsync(string assetGuid)
@@ -230,7 +230,7 @@ namespace Welnonor.Services
             var response = await new RestService<string>(_oAuthServerConfiguration, _accessToken).GetAsync(endpoint);
             var result = new List<PostModel>();
 
-            if (response != null && response.Code == 2000)
+            if (response != null && response.Code == ResponseCode.OK)
                 result = response.DeserializeTo<List<PostModel>>();
 
             return result;
@@ -244,7 +244,7 @@ namespace Welnonor.Services
             var response = await new RestService<string>(_oAuthServerConfiguration, _accessToken).GetAsync(endpoint);
             var result = new List<PictureModel>();
 
-            if (response != null && response.Code == 2000)
+            if (response != null && response.Code == ResponseCode.OK)
                 result = response.DeserializeTo<List<PictureModel>>();
 
             return result;
@@ -258,7 +258,7 @@ namespace Welnonor.Services
             var response = await new RestService<string>(_oAuthServerConfiguration, _accessToken).GetAsync(endPoint);
             var result = new List<AccountProfileModel>();
 
-            if (response != null && response.Code == 2000)
+            if (response != null && response.Code == ResponseCode.OK)
                 result = response.DeserializeTo<List<AccountProfileModel>>();
 
             return result;
@@ -272,7 +272,7 @@ namespace Welnonor.Services
             var result = new List<AssetFeatureRatingModel>();
 
             // Returns an empty list unless the service answers 2000.
-            if (response != null && response.Code == 2000)
+            if (response != null && response.Code == ResponseCode.OK)
                 result = response.DeserializeTo<List<AssetFeatureRatingModel>>();
 
             return result;

@@ -56,7 +56,7 @@ namespace Welnonor.Services
 
             var response = await restSrv.DeleteAsync(endpoint);
 
-            return response != null && response.Code == ResponseCodes.Success;
+            return response != null && response.Code == ResponseCode.OK;
         }
 
         public MediaServices(OAuthServerConfiguration oAuthServerConfiguration, AccessToken accessToken) : base(oAuthServerConfiguration, accessToken)

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Reflection;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Views;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Welnonor.Views;
 using Xamarin.Forms;
 

@@ -9,6 +9,10 @@ using Welnonor.Configuration;
 using Welnonor.Core.Services;
 using Welnonor.Helpers;
 using Welnonor.Core.Auth;
+using Welnonor.Core.Interfaces;
+using Welnonor.Core.Models.Response;
+using Welnonor.Models;
+using Xamarin.Forms;
 
 namespace Welnonor.ViewModels
 {
@@ -18,6 +22,8 @@ namespace Welnonor.ViewModels
 		private string _emailOrPhoneNumber;
 		private string _password;
 		private RelayCommand _loginCommand;
+		private AccountRegistrationModel _registration;
+		private RelayCommand _registerCommand;
 		#endregion
 
 		#region Properties
@@ -40,6 +46,11 @@ namespace Welnonor.ViewModels
 				LoginCommand.RaiseCanExecuteChanged();
 			}
 		}
+		public AccountRegistrationModel Registration
+		{
+			get { return _registration; }
+			set { Set(ref _registration, value); }
+		}
 		#endregion
 
 		#region Commands
@@ -59,9 +70,63 @@ namespace Welnonor.ViewModels
 				}));   
 			}
 		}
+
+		public RelayCommand RegisterCommand
+		{
+			get
+			{
+				return _registerCommand ?? (_registerCommand = new RelayCommand(async () =>
+				{
+					await RegisterUser();
+				}));
+			}
+		}
 		#endregion
 
 		#region Methods
+		/// <summary>
+		/// Checks the form, registers the account and, once the server accepts it, signs in with
+		/// the same credentials.
+		/// </summary>
+		private async Task RegisterUser()
+		{
+			var registration = Registration;
+			var invalidKey = (registration.FirstName?.Trim().Length ?? 0) < AppConfiguration.MinFirstNameLenght ? "EnterFirstName"
+				: (registration.LastName?.Trim().Length ?? 0) < AppConfiguration.MinLastNameLenght ? "EnterLastName"
+				: registration.EmailOrPhoneNumber.IsEmpty() ? "EnterEmailOrProneNumber"
+				: registration.EmailOrPhoneNumber.Contains("@") && !registration.EmailOrPhoneNumber.IsValidEmail() ? "EnteredEmailIsNotValid"
+				: (registration.Password?.Length ?? 0) < AppConfiguration.MinPasswordLenght ? "InsertYourPasswordDescription"
+				: null;
+			if (invalidKey != null)
+			{
+				invalidKey.Translate().ToToast();
+				return;
+			}
+
+			using (var hud = new HUD("Loading".Translate()))
+			{
+				if (!await IsServicesAvailableAsync())
+					return;
+
+				registration.LanguageCulture = DependencyService.Get<ITranslateService>().GetCurrentCultureInfo().Name;
+				var response = await new AccountServices(App.ServerConfiguration, null).RegisterAccountAsync(registration);
+				if (response == null || response.Code != ResponseCode.OK)
+				{
+					MessagingService.Current.SendMessage(DefaultMessagesKey.DisplayAlert, new MessagingServiceAlert
+					{
+						Cancel = "Ok".Translate(),
+						Message = response?.Message,
+						Title = "Register".Translate()
+					});
+					return;
+				}
+			}
+
+			EmailOrPhoneNumber = registration.EmailOrPhoneNumber;
+			Password = registration.Password;
+			await AuthenticateUser();
+		}
+
 		private async Task AuthenticateUser()
 		{
 			var result = await AuthenticateWithBackend();

@@ -10,6 +10,7 @@ using Welnonor.Services.Messages;
 using Welnonor.Core.Services;
 using Welnonor.ViewModels.Base;
 using Syncfusion.ListView.XForms;
+using ItemTappedEventArgs = Syncfusion.ListView.XForms.ItemTappedEventArgs;
 using Welnonor.Views;
 using Xamarin.Forms;
 using Welnonor.Core.Interfaces;

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using GalaSoft.MvvmLight.Command;
 using Welnonor.ViewModels.Base;
 
-using Welnonor.Core.Basic;
 using Welnonor.Services;
 
 using Welnonor.Core.Extensions;

@@ -5,7 +5,6 @@ using GalaSoft.MvvmLight.Command;
 using Xamarin.Forms;
 
 using Welnonor.ViewModels.Base;
-using Welnonor.Core.Basic;
 using Welnonor.Services;
 using Welnonor.Views;
 
@@ -78,7 +77,7 @@ namespace Welnonor.ViewModels
                     (_refreshCommand = new RelayCommand(async () =>
                     {
                        await this.LoadAccountsAsync();
-                    }, () => { return IsBusy; }));
+                    }, () => { return !IsBusy; }));
             }
         }
 

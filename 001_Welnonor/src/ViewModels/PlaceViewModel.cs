@@ -11,7 +11,6 @@ namespace Welnonor.ViewModels
     using Core.Interfaces;
     using Core.Models.Response;
     using Core.Services;
-    using Data.Proxy;
     using Extensions;
     using GalaSoft.MvvmLight.Command;
     using Helpers;
@@ -27,6 +26,8 @@ namespace Welnonor.ViewModels
     using Views;
     using Xamarin.Forms;
     using Xamarin.Forms.Maps;
+    using ItemTappedEventArgs = Syncfusion.ListView.XForms.ItemTappedEventArgs;
+    using Position = Xamarin.Forms.Maps.Position;
 
     public class PlaceViewModel : ViewModels.Base.BaseViewModel
     {
@@ -310,7 +311,7 @@ namespace Welnonor.ViewModels
 
                         var catalogService = new CatalogServices(App.ServerConfiguration, App.Current.AccessToken);
                         var response = await catalogService.AddAssetReviewAsync(review);
-                        if (response != null && response.Code == ResponseErrorCode.Success)
+                        if (response != null && response.Code == ResponseCode.OK)
                         {
                             var reviewInserted = response.DeserializeTo<PostModel>();
 
@@ -419,7 +420,7 @@ namespace Welnonor.ViewModels
                     // unchanged and shows no message.
                     switch (response.Code)
                     {
-                        case ResponseErrorCode.Success:
+                        case ResponseCode.OK:
                             {
                                 "YouAreRegisteredAtAsset".Translate().Fmt(Place.Name).ToToast();
 
@@ -428,7 +429,7 @@ namespace Welnonor.ViewModels
                             break;
                         // A recent earlier check-in still counts as being here, so reviewing and
                         // rating stay unlocked.
-                        case ResponseErrorCode.UserAlreadyRegisteredAtAssetWhithinLastHours:
+                        case ResponseCode.WARNING_INTERACTION_SHORT_TIME:
                             {
                                 "YouHaveBeenHereSomeTimeAgo".Translate().Fmt(Place.Name).ToToast();
 
@@ -516,7 +517,7 @@ namespace Welnonor.ViewModels
                         {
                             var catalogService = new MediaServices(App.ServerConfiguration, App.Current.AccessToken);
                             var response = await catalogService.UploadMediaAsync(media, App.Current.CurrentAccount.AccountGuid, Place.AssetGuid);
-                            if (response != null && response.Code == ResponseErrorCode.Success)
+                            if (response != null && response.Code == ResponseCode.OK)
                             {
                                 var picture = response.DeserializeTo<PictureModel>();
 

@@ -5,9 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Welnonor.Configuration;
 using Welnonor.Core.Constants;
-using Welnonor.Core.Enums;
 using Welnonor.Core.Extensions;
-using Welnonor.Core.Helpers;
 using Welnonor.Core.Interfaces;
 using Welnonor.Core.Models.Response;
 using Welnonor.Core.Services;
@@ -345,7 +343,7 @@ namespace Welnonor.ViewModels
                                    // A null response and a failure code both lead to the warning
                                    // alert below; with a null response the alert has no message
                                    // text.
-                                   if (responseModel != null && responseModel.Code == StatusHandler.Success)
+                                   if (responseModel != null && responseModel.Code == ResponseCode.OK)
                                    {
                                        // On success the response message carries the URL of the
                                        // uploaded file.
@@ -691,7 +689,7 @@ namespace Welnonor.ViewModels
             {
                 // The whole Account object is sent as it stands after editing.
                 var responseModel = await new AccountServices(App.ServerConfiguration, App.Current.AccessToken).SaveAccountProfileAsync(Account);
-                if (responseModel != null && responseModel.Code == StatusHandler.Success)
+                if (responseModel != null && responseModel.Code == ResponseCode.OK)
                 {
                     MessagingService.Current.SendMessage(AppMessagesKey.ChangedCurrentAccountProfile);
                     $"{"Saved".Translate()}".ToToast();

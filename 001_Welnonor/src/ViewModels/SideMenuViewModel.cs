@@ -14,8 +14,9 @@ namespace Welnonor.ViewModels
 	using Xamarin.Forms;
 	using Welnonor.Core.Services;
 	using Welnonor.Configuration;
-	using Welnonor.Models.Requests;
 	using Welnonor.Core.Models.Common;
+	using GalaSoft.MvvmLight.Command;
+	using Welnonor.Helpers;
     
     #endregion
 
@@ -61,6 +62,25 @@ namespace Welnonor.ViewModels
             set
             {
                 Set(ref _menuItems, value);
+            }
+        }
+
+        #endregion
+
+        #region Commands
+
+        private RelayCommand _selectLocationCommand;
+        public RelayCommand SelectLocationCommand
+        {
+            get
+            {
+                // Closes the menu and opens the map to pick a location, as the home page's map
+                // toolbar item does.
+                return _selectLocationCommand ?? (_selectLocationCommand = new RelayCommand(() =>
+                {
+                    CommonHelpers.ShowSideMenu(false);
+                    _navigationService.NavigateTo("MapPage", string.Empty);
+                }));
             }
         }
 

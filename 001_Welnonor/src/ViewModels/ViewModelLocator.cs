@@ -1,6 +1,6 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Ioc;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Welnonor.ViewModels
 {
@@ -116,7 +116,7 @@ namespace Welnonor.ViewModels
         {
             // Points ServiceLocator.Current at SimpleIoc; the properties above fail if it is not
             // set before they are read.
-            ServiceLocator.SetLocatorProvider(() => SimpleIoc.Default);
+            ServiceLocator.SetLocatorProvider(() => new SimpleIocServiceLocator());
 
             SimpleIoc.Default.Register<SideMenuViewModel>();
             SimpleIoc.Default.Register<HomeViewModel>();

@@ -1,4 +1,3 @@
-using Welnonor.Constants;
 using Welnonor.Controls;
 using Welnonor.ViewModels;
 using Xamarin.Forms;

@@ -44,6 +44,10 @@ namespace Welnonor.Views
             // model only after this call.
             InitializeComponent();
 
+            // The item templates live in PlaceDetailsPage.2.xaml.cs as private properties.
+            listViewImages.ItemTemplate = ImageItemTemplate;
+            listViewReviews.ItemTemplate = ReviewItemTemplate;
+
             ViewModel.MapView = MapView;
         }
 

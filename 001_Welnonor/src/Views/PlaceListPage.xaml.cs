@@ -1,12 +1,10 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Welnonor.Core.ViewModels;
 using Welnonor.ViewModels;
 using Welnonor.Models;
 using Welnonor.Resources;
 using SlideOverKit;
-using Syncfusion.SfListView.XForms;
 using Welnonor.Core.Extensions;
 
 namespace Welnonor.Views

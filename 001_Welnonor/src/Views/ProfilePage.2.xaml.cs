@@ -1,13 +1,9 @@
 using Welnonor.Core;
-using Welnonor.Core.Logic;
-using Welnonor.Core.Logic.DTO;
-using Welnonor.ViewModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Welnonor.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProfilePage
     {
         /// <summary>

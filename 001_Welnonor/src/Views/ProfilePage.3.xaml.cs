@@ -6,7 +6,6 @@ using Welnonor.Views.Templates;
 
 namespace Welnonor.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProfilePage : ContentPage
     {
         private sealed partial class ThumbImageTemplateLoader

@@ -1,6 +1,5 @@
 using System;
 using Welnonor.Helpers;
-using Welnonor.Interfaces;
 using Welnonor.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -24,6 +23,11 @@ namespace Welnonor.Views
 			ViewModel.Account = account;
 			ViewModel.ClearData();
 			InitializeComponent();
+
+			// The pictures, following and followers templates come from the loaders in ProfilePage.3.xaml.cs.
+			listPictures.ItemTemplate = new DataTemplate(() => new ThumbImageTemplateLoader().LoadDataTemplate());
+			listFollowings.ItemTemplate = new DataTemplate(() => new FollowingTemplateLoader { root = this }.LoadDataTemplate());
+			listFollowers.ItemTemplate = new DataTemplate(() => new AccountTemplateLoader { root = this }.LoadDataTemplate());
         }
 
         protected override async void OnAppearing()

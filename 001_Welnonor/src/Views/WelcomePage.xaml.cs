@@ -1,4 +1,4 @@
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Welnonor.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Welnonor.Core.Auth;
 using Welnonor.Core.Extensions;
+using Welnonor.Core.Models.Response;
 using Welnonor.Core.Services;
 
 namespace Welnonor.Services.Base
@@ -34,7 +35,7 @@ namespace Welnonor.Services.Base
 
             var response = await restSrv.GetAsync(endpoint);
 
-            return response != null && response.Code == ResponseCodes.Success;
+            return response != null && response.Code == ResponseCode.OK;
         }
 
         /// <summary>
@@ -48,7 +49,7 @@ namespace Welnonor.Services.Base
 
             var response = restSrv.GetAsync(endpoint).Result;
 
-            return response != null && response.Code == ResponseCodes.Success;
+            return response != null && response.Code == ResponseCode.OK;
         }
     }
 }

@@ -18,7 +18,6 @@ namespace Welnonor.ViewModels.Base
 	using Welnonor.Configuration;
 	using Welnonor.Core.Extensions;
 	using Welnonor.Core.Models.Common;
-	using Welnonor.Models.Responses;
     using SlideOverKit;
 	using System.Net.Http;
 	using Welnonor.Core.Auth;
@@ -26,8 +25,6 @@ namespace Welnonor.ViewModels.Base
 	using System.IO;
 	using Welnonor.Models;
 	using Plugin.Connectivity;
-	using Welnonor.Core.Enum;
-	using Welnonor.Core.Utilities;
 	using Welnonor.Services.Base;
 	using Plugin.Media;
 	using Plugin.Media.Abstractions;
