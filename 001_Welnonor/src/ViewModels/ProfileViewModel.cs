@@ -630,7 +630,7 @@ namespace Welnonor.ViewModels
                 new MessagingServiceQuestion()
                 {
                     Title = "Confirmation".Translate(),
-                    Question = "AlreadyFollowAccountStopFollowing".Translate(),
+                    Question = "AlreadyFollowAccountStopFollowing".Translate().Fmt(Account.FullName()),
                     Negative = "No".Translate(),
                     Positive = "Yes".Translate(),
                     OnCompleted = async (confirm) =>
