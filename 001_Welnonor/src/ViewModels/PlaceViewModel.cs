@@ -703,6 +703,7 @@ namespace Welnonor.ViewModels
                 if (response)
                 {
                     "AssetSaved".Translate().ToToast();
+                    MessagingService.Current.SendMessage(AppMessagesKey.AssetSaved);
 
                     // Raised explicitly because Place's properties were changed in place, which
                     // does not fire Set for the Place property.
@@ -909,6 +910,12 @@ namespace Welnonor.ViewModels
         private void SubscribeToMessages()
         {
             MessagingService.Current.Subscribe(AppMessagesKey.ChangedCurrentLocationAddress, async service =>
+            {
+                await LoadPlacesAsync();
+            });
+
+            // A saved place shows in the list at once.
+            MessagingService.Current.Subscribe(AppMessagesKey.AssetSaved, async service =>
             {
                 await LoadPlacesAsync();
             });
