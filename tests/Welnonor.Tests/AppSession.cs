@@ -4,8 +4,11 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Net.Http.Headers;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
+using Newtonsoft.Json.Linq;
 using Welnonor.Configuration;
 using Welnonor.Host;
 using Xunit;
@@ -60,6 +63,21 @@ namespace Welnonor.Tests
                 var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "grant_type", "refresh_token" }, { "refresh_token", refreshToken } });
                 var response = client.PostAsync(ServerUrl + "api/token", form).Result;
                 return response.IsSuccessStatusCode ? response.Content.ReadAsStringAsync().Result : null;
+            }
+        }
+
+        /// <summary>Calls the server's API as another user would, signed in with the password grant.</summary>
+        public static string CallAs(string email, string password, HttpMethod method, string path, string json = null)
+        {
+            using (var client = new HttpClient())
+            {
+                var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "grant_type", "password" }, { "username", email }, { "password", password } });
+                var token = JObject.Parse(client.PostAsync(ServerUrl + "api/token", form).Result.Content.ReadAsStringAsync().Result);
+                var request = new HttpRequestMessage(method, ServerUrl + "api/" + path);
+                request.Headers.Authorization = new AuthenticationHeaderValue((string)token["token_type"], (string)token["access_token"]);
+                if (json != null)
+                    request.Content = new StringContent(json, Encoding.UTF8, "application/json");
+                return client.SendAsync(request).Result.Content.ReadAsStringAsync().Result;
             }
         }
 

@@ -39,6 +39,20 @@ namespace Welnonor.Tests
         }
 
         [Fact]
+        public void FormattedLastOnline_ShowsMinutesHoursDaysThenTheDate()
+        {
+            Welnonor.Configuration.AppSettings.AccountGuid = string.Empty;
+            Welnonor.Host.Phone.Start();
+            var now = DateTime.UtcNow;
+            Assert.Equal("Online", new AccountProfileModel { IsOnline = true }.FormattedLastOnline());
+            Assert.Equal("Last online: 5m Ago", new AccountProfileModel { LastActivityDateUtc = now.AddMinutes(-5.5) }.FormattedLastOnline());
+            Assert.Equal("Last online: 1h, 30m Ago", new AccountProfileModel { LastActivityDateUtc = now.AddMinutes(-90.5) }.FormattedLastOnline());
+            Assert.Equal("Last online: 1d, 2h, 5m Ago", new AccountProfileModel { LastActivityDateUtc = now.AddMinutes(-1565.5) }.FormattedLastOnline());
+            var longAgo = now.AddDays(-40);
+            Assert.Equal("Last online: " + longAgo.ToString("dd MMM yyyy"), new AccountProfileModel { LastActivityDateUtc = longAgo }.FormattedLastOnline());
+        }
+
+        [Fact]
         public void DeserializeTo_GivesDefaultForBadOrEmptyJson()
         {
             Assert.Null(new ResponseModel(ResponseCode.OK, "{not json").DeserializeTo<AssetModel>());
