@@ -23,6 +23,8 @@ namespace Welnonor.Controls
                 if (SelectedIndex >= 0)
                     SelectedItem = _values[SelectedIndex];
             };
+            // A bound value equal to the default raises no change, so the default is shown here.
+            SelectedIndex = Array.IndexOf(_values, SelectedItem);
         }
 
         public new T SelectedItem

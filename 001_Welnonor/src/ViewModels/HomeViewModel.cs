@@ -145,6 +145,8 @@ namespace Welnonor.ViewModels
 		public HomeViewModel(ICustomNavigationService navigationService)
 			: base(navigationService)
 		{
+			// The map page sets the location too, and the title shows its city.
+			MessagingService.Current.Subscribe(AppMessagesKey.ChangedCurrentLocationAddress, (service) => RaisePropertyChanged(() => CurrentLocation));
 		}
 		#endregion
 	}
