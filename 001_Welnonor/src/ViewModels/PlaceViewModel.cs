@@ -479,6 +479,9 @@ namespace Welnonor.ViewModels
 
                     IsBusy = false;
 
+                    // The rating page bound its Rate button while busy.
+                    SubmitRatingAssetCommand.RaiseCanExecuteChanged();
+
                 }, () => !IsBusy));
             }
         }
