@@ -24,6 +24,7 @@ namespace Welnonor.Tests
         static readonly int Port = FreePort();
         public static readonly string ServerUrl = "http://127.0.0.1:" + Port + "/";
         static Process _server;
+        static readonly HttpClient Http = new HttpClient();
 
         public Phone Phone { get; private set; }
 
@@ -58,27 +59,29 @@ namespace Welnonor.Tests
         /// <summary>Asks the server for a token with a refresh token, as the app does; null when refused.</summary>
         public static string RefreshToken(string refreshToken)
         {
-            using (var client = new HttpClient())
-            {
-                var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "grant_type", "refresh_token" }, { "refresh_token", refreshToken } });
-                var response = client.PostAsync(ServerUrl + "api/token", form).Result;
-                return response.IsSuccessStatusCode ? response.Content.ReadAsStringAsync().Result : null;
-            }
+            var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "grant_type", "refresh_token" }, { "refresh_token", refreshToken } });
+            var response = Http.PostAsync(ServerUrl + "api/token", form).Result;
+            return response.IsSuccessStatusCode ? response.Content.ReadAsStringAsync().Result : null;
         }
 
         /// <summary>Calls the server's API as another user would, signed in with the password grant.</summary>
-        public static string CallAs(string email, string password, HttpMethod method, string path, string json = null)
+        public static string CallAs(string email, string password, HttpMethod method, string path, string json = null) =>
+            Call(method, path, (string)SignInAs(email, password)["access_token"], json);
+
+        /// <summary>The server's token answer to a password sign-in, as another device would get it.</summary>
+        public static JObject SignInAs(string email, string password)
         {
-            using (var client = new HttpClient())
-            {
-                var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "grant_type", "password" }, { "username", email }, { "password", password } });
-                var token = JObject.Parse(client.PostAsync(ServerUrl + "api/token", form).Result.Content.ReadAsStringAsync().Result);
-                var request = new HttpRequestMessage(method, ServerUrl + "api/" + path);
-                request.Headers.Authorization = new AuthenticationHeaderValue((string)token["token_type"], (string)token["access_token"]);
-                if (json != null)
-                    request.Content = new StringContent(json, Encoding.UTF8, "application/json");
-                return client.SendAsync(request).Result.Content.ReadAsStringAsync().Result;
-            }
+            var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "grant_type", "password" }, { "username", email }, { "password", password } });
+            return JObject.Parse(Http.PostAsync(ServerUrl + "api/token", form).Result.Content.ReadAsStringAsync().Result);
+        }
+
+        public static string Call(HttpMethod method, string path, string accessToken, string json = null)
+        {
+            var request = new HttpRequestMessage(method, ServerUrl + "api/" + path);
+            request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
+            if (json != null)
+                request.Content = new StringContent(json, Encoding.UTF8, "application/json");
+            return Http.SendAsync(request).Result.Content.ReadAsStringAsync().Result;
         }
 
         public static void StartServer(string tokenLifetime = null)
@@ -90,17 +93,16 @@ namespace Welnonor.Tests
             start.Environment["WELNONOR_TOKEN_LIFETIME"] = tokenLifetime ?? "";
             _server = Process.Start(start);
             AppDomain.CurrentDomain.ProcessExit += (s, e) => StopServer();
-            using (var client = new HttpClient())
-                for (var tries = 0; ; tries++)
-                    try
-                    {
-                        client.GetStringAsync(ServerUrl + "api/isserviceavailable").Wait();
-                        return;
-                    }
-                    catch (AggregateException) when (tries < 100)
-                    {
-                        Thread.Sleep(100);
-                    }
+            for (var tries = 0; ; tries++)
+                try
+                {
+                    Http.GetStringAsync(ServerUrl + "api/isserviceavailable").Wait();
+                    return;
+                }
+                catch (AggregateException) when (tries < 100)
+                {
+                    Thread.Sleep(100);
+                }
         }
 
         public static void StopServer()

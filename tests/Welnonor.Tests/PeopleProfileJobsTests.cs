@@ -1,6 +1,4 @@
-using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -25,9 +23,7 @@ namespace Welnonor.Tests
             Assert.Contains("| Giulia Bianchi (", session.Run("search Search People... = bianchi"));
 
             // Giulia signs in elsewhere: a pull to refresh shows her online.
-            using (var client = new HttpClient())
-                client.PostAsync(AppSession.ServerUrl + "api/token", new FormUrlEncodedContent(new Dictionary<string, string>
-                    { { "grant_type", "password" }, { "username", "giulia.bianchi@example.com" }, { "password", "password2" } })).Result.EnsureSuccessStatusCode();
+            AppSession.SignInAs("giulia.bianchi@example.com", "password2");
             Assert.Contains("| Image ic_circle_green_24dp | Online", session.Run("refresh"));
 
             var profile = session.Run("tap Giulia Bianchi");

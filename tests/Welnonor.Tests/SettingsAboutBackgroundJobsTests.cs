@@ -15,22 +15,9 @@ namespace Welnonor.Tests
     /// <summary>Settings, About, and the app's background work: keep-online, last location, token refresh.</summary>
     public class SettingsAboutBackgroundJobsTests
     {
-        static readonly HttpClient Http = new HttpClient();
-
-        /// <summary>A token answer of the server for a password sign-in (as another device would do).</summary>
-        static JObject Token(string email, string password) => JObject.Parse(Http.PostAsync(AppSession.ServerUrl + "api/token", new FormUrlEncodedContent(new Dictionary<string, string>
-            { { "grant_type", "password" }, { "username", email }, { "password", password } })).Result.Content.ReadAsStringAsync().Result);
-
-        static string Call(HttpMethod method, string path, string token)
-        {
-            var request = new HttpRequestMessage(method, AppSession.ServerUrl + "api/" + path);
-            request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
-            return Http.SendAsync(request).Result.Content.ReadAsStringAsync().Result;
-        }
-
         /// <summary>Mario as Giulia finds him from the point, within dist metres; null when not found.</summary>
         static AccountProfileModel MarioSeenByGiulia(string point = "41.5085797/13.3895637/100000") =>
-            JsonConvert.DeserializeObject<ResponseModel>(Call(HttpMethod.Get, "account/find/" + point, (string)Token("giulia.bianchi@example.com", "password2")["access_token"]))
+            JsonConvert.DeserializeObject<ResponseModel>(AppSession.CallAs("giulia.bianchi@example.com", "password2", HttpMethod.Get, "account/find/" + point))
                 .DeserializeTo<List<AccountProfileModel>>().FirstOrDefault(a => a.FirstName == "Mario");
 
         static string Switches(string screen) => string.Join(" ", Regex.Matches(screen, @"Switch (on|off)").Select(m => m.Groups[1].Value));
@@ -75,8 +62,8 @@ namespace Welnonor.Tests
         {
             var session = AppSession.Start();
             // Mario signs out on another device: the server has him offline.
-            var other = Token("mario.rossi@example.com", "password1");
-            Call(HttpMethod.Delete, "auth/deleterefreshtoken/" + other["refresh_token"], (string)other["access_token"]);
+            var other = AppSession.SignInAs("mario.rossi@example.com", "password1");
+            AppSession.Call(HttpMethod.Delete, "auth/deleterefreshtoken/" + other["refresh_token"], (string)other["access_token"]);
             Assert.False(MarioSeenByGiulia().IsOnline);
 
             session.Run("wait 65");
@@ -115,7 +102,7 @@ namespace Welnonor.Tests
             Assert.Equal(first.RefreshToken, renewed.RefreshToken);
 
             // The server forgets the refresh token: the next call after expiry cannot renew.
-            Call(HttpMethod.Delete, "auth/deleterefreshtoken/" + renewed.RefreshToken, renewed.Token);
+            AppSession.Call(HttpMethod.Delete, "auth/deleterefreshtoken/" + renewed.RefreshToken, renewed.Token);
             Assert.Contains("Toast (Info) refresh not renewed", session.Run("wait 3", "refresh 8"));
         }
     }
