@@ -249,7 +249,7 @@ namespace Welnonor.Host
                     if (value != null)
                         Set(search, SearchBar.TextProperty, value);
                     return Done(search.OnSearchButtonPressed);
-                case "toggle" when target.Element is Switch toggle: return Done(() => Set(toggle, Switch.IsToggledProperty, !toggle.IsToggled));
+                case "toggle" when target.Element is Switch: return Tap(target);
                 case "pick": return Pick(target.Element, value);
                 case "date" when target.Element is DatePicker date:
                     return Done(() => Set(date, DatePicker.DateProperty, DateTime.ParseExact(value, "yyyy-MM-dd", CultureInfo.InvariantCulture)));
@@ -313,7 +313,7 @@ namespace Welnonor.Host
 
         static string Refresh(Target target)
         {
-            var list = (target?.Element ?? target?.Owner) as ListView ?? target?.Owner as ListView;
+            var list = target?.Element as ListView ?? target?.Owner as ListView;
             if (list == null)
                 return "no list to refresh";
             var controller = (IListViewController)list;

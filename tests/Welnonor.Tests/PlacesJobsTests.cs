@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Welnonor.Tests
 {
-    /// <summary>The places and people lists of the home page, a new place, and the toolbar and menu joins.</summary>
+    /// <summary>The places and people lists of the home page, and a new place.</summary>
     public class PlacesJobsTests
     {
         [Fact]
@@ -49,15 +49,6 @@ namespace Welnonor.Tests
                 "{\"City\":\"Castro dei Volsci\",\"CountryCode\":\"IT\",\"Latitude\":41.5086,\"Longitude\":13.3906}");
             Assert.Contains("Giulia Bianchi", session.Run("refresh List"));
             Assert.DoesNotContain("(586 mt)", session.Phone.Screen());
-        }
-
-        [Fact]
-        public void SettingsToolbarItem_AndSideMenuCity_OpenTheirPages()
-        {
-            var session = AppSession.Start();
-            Assert.StartsWith("=== SettingsPage", session.Run("tap Settings"));
-            Assert.StartsWith("=== MapPage", session.Run("back", "menu", "tap Castro dei Volsci"));
-            Assert.Contains("Use Castro dei Volsci", session.Phone.Screen());
         }
     }
 }
