@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using Plugin.Geolocator;
 using SlideOverKit;
 using Syncfusion.ListView.XForms;
 using Syncfusion.SfRating.XForms;
@@ -236,6 +237,7 @@ namespace Welnonor.Host
                 case "menu": return Menu();
                 case "answer": return Answer(rest);
                 case "pan": return Pan(rest);
+                case "gps": return Gps(rest);
                 case "refresh" when rest.Length == 0: return Refresh(_screen.Targets.FirstOrDefault(t => t.Element is ListView));
             }
             var target = _screen.Find(name);
@@ -280,7 +282,7 @@ namespace Welnonor.Host
                 case View row when target.Owner is SfListView rows: return Done(() => rows.RaiseItemTapped(row.BindingContext));
                 case FloatingActionButtonView fab: return Done(fab.SendClicked);
                 case Pin pin: return Done(pin.SendTap);
-                case Switch toggle: return Done(() => Set(toggle, Switch.IsToggledProperty, !toggle.IsToggled));
+                case Switch toggle: return toggle.IsEnabled ? Done(() => Set(toggle, Switch.IsToggledProperty, !toggle.IsToggled)) : "the switch is disabled";
                 case Picker picker:
                     var title = string.IsNullOrEmpty(picker.Title) ? target.All.LastOrDefault() : picker.Title;
                     return Done(() => Ask(new Dialog { Text = "Choice " + Quote(title), Options = picker.Items.ToList(), Answer = o => Pick(picker, o) }));
@@ -391,6 +393,16 @@ namespace Welnonor.Host
             var span = map.VisibleRegion;
             var centre = new Position(double.Parse(parts[0], CultureInfo.InvariantCulture), double.Parse(parts[1], CultureInfo.InvariantCulture));
             return Done(() => map.MoveToRegion(new MapSpan(centre, span?.LatitudeDegrees ?? 0.05, span?.LongitudeDegrees ?? 0.05)));
+        }
+
+        /// <summary>Moves the device: the GPS stand-in reports the new position to the app.</summary>
+        static string Gps(string rest)
+        {
+            var parts = rest.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length != 2)
+                return "gps LAT LON";
+            return Done(() => ((GeolocatorImplementation)CrossGeolocator.Current).SetPosition(
+                double.Parse(parts[0], CultureInfo.InvariantCulture), double.Parse(parts[1], CultureInfo.InvariantCulture)));
         }
 
         #endregion

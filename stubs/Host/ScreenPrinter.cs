@@ -249,7 +249,7 @@ namespace Welnonor.Host
                     Show(depth, $"SearchBar {Quote(search.Placeholder)} = {Quote(search.Text)}", search, true, search.Placeholder, search.Text);
                     break;
                 case Switch toggle:
-                    Labelled(Show(depth, "Switch " + (toggle.IsToggled ? "on" : "off"), toggle, true, "Switch"));
+                    Labelled(Show(depth, "Switch " + (toggle.IsToggled ? "on" : "off") + (toggle.IsEnabled ? "" : " (disabled)"), toggle, true, "Switch"));
                     break;
                 case ExtendedDatePickerView nullableDate when nullableDate.NullableDate == null:
                     Labelled(Show(depth, $"Date {Quote(nullableDate.Placeholder)} = (none)", nullableDate, true, nullableDate.Placeholder, "Date"));

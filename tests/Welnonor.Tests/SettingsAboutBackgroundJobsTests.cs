@@ -4,7 +4,6 @@ using System.Net.Http;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Plugin.Geolocator;
 using Welnonor.Configuration;
 using Welnonor.Core.Models.Response;
 using Welnonor.Models;
@@ -74,18 +73,15 @@ namespace Welnonor.Tests
         public void Background_NewPositionPostsTheLastLocation()
         {
             var session = AppSession.Start();
-            var gps = (GeolocatorImplementation)CrossGeolocator.Current;
             Assert.Null(MarioSeenByGiulia("41.53/13.42/50"));
             try
             {
-                gps.SetPosition(41.53, 13.42);
-                session.Phone.Screen();
+                session.Run("gps 41.53 13.42");
                 Assert.Equal(0m, MarioSeenByGiulia("41.53/13.42/50").LastDistance);
             }
             finally
             {
-                gps.SetPosition(41.5085797, 13.3895637);
-                session.Phone.Screen();
+                session.Run("gps 41.5085797 13.3895637");
             }
         }
 

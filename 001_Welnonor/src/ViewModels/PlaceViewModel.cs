@@ -105,7 +105,8 @@ namespace Welnonor.ViewModels
         public AssetModel Place
         {
             get { return _place; }
-            set { Set(ref _place, value); }
+            // Not Set: AssetModel.Equals compares only AssetGuid, so a new or reloaded place would be skipped
+            set { _place = value; RaisePropertyChanged(() => Place); }
         }
 
         public ObservableCollection<PictureModel> Pictures
