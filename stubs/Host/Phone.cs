@@ -386,23 +386,32 @@ namespace Welnonor.Host
 
         string Pan(string rest)
         {
-            var parts = rest.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
             var map = _screen.Maps.FirstOrDefault();
-            if (map == null || parts.Length != 2)
-                return map == null ? "no map on the screen" : "pan LAT LON";
+            if (map == null)
+                return "no map on the screen";
+            var centre = Coordinates(rest);
+            if (centre == null)
+                return "pan LAT LON";
             var span = map.VisibleRegion;
-            var centre = new Position(double.Parse(parts[0], CultureInfo.InvariantCulture), double.Parse(parts[1], CultureInfo.InvariantCulture));
-            return Done(() => map.MoveToRegion(new MapSpan(centre, span?.LatitudeDegrees ?? 0.05, span?.LongitudeDegrees ?? 0.05)));
+            return Done(() => map.MoveToRegion(new MapSpan(centre.Value, span?.LatitudeDegrees ?? 0.05, span?.LongitudeDegrees ?? 0.05)));
         }
 
         /// <summary>Moves the device: the GPS stand-in reports the new position to the app.</summary>
         static string Gps(string rest)
         {
+            var position = Coordinates(rest);
+            if (position == null)
+                return "gps LAT LON";
+            return Done(() => ((GeolocatorImplementation)CrossGeolocator.Current).SetPosition(position.Value.Latitude, position.Value.Longitude));
+        }
+
+        /// <summary>"LAT LON" (or "LAT,LON"), else null.</summary>
+        static Position? Coordinates(string rest)
+        {
             var parts = rest.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length != 2)
-                return "gps LAT LON";
-            return Done(() => ((GeolocatorImplementation)CrossGeolocator.Current).SetPosition(
-                double.Parse(parts[0], CultureInfo.InvariantCulture), double.Parse(parts[1], CultureInfo.InvariantCulture)));
+                return null;
+            return new Position(double.Parse(parts[0], CultureInfo.InvariantCulture), double.Parse(parts[1], CultureInfo.InvariantCulture));
         }
 
         #endregion
