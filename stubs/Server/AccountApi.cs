@@ -151,6 +151,9 @@ public static class AccountApi
         user.MapGet("account/getfollowers/{guid}", (string guid) => Api.Do(() => Api.Ok(S.Accounts
             .Where(x => x.Following.Contains(guid)).Select(x => S.View(x)).ToList())));
 
+        user.MapGet("account/alreadyfollowaccount/{guid}", (HttpContext c, string guid) => Api.Do(() =>
+            Api.Ok(Api.Me(c).Following.Contains(guid) ? "true" : "false")));
+
         user.MapGet("account/followaccount/{guid}/{follow}", (HttpContext c, string guid, string follow) => Api.Do(() =>
         {
             var me = Api.Me(c);

@@ -37,10 +37,11 @@ namespace Welnonor.Tests
             var session = AppSession.Start();
             var profile = session.Run("tap 2", "tap Giulia Bianchi");
             Assert.Contains("| Caffè della Piazza | Espresso", profile);
+            Assert.Contains("[1] Button \"Following\"", profile);
             Assert.DoesNotContain("(hold:", profile);
             Assert.Equal("1 1 0 0 1", Counters(profile));
             Assert.Contains("| Great cappuccino, friendly staff. |", session.Run("tap Reviews"));
-            Assert.Contains("List of 0", session.Run("tap Following"));
+            Assert.Contains("List of 0", session.Run("tap 5"));
             var followers = session.Run("tap Followers");
             Assert.Contains("| Mario Rossi (", followers);
             Assert.Contains("[1] Button \"Following\"", followers);

@@ -1,3 +1,5 @@
+using System.Net.Http;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Welnonor.Tests
@@ -26,6 +28,12 @@ namespace Welnonor.Tests
             session.Run("back", "tap center_my_location", "pan 41.64 13.35", "tap Use Frosinone", "tap Belvedere della Valle");
             Assert.Contains("Toast (Info) You are not near the asset position", session.Run("tap Check-in"));
             Assert.Contains("Toast (Info) Your review has been reported as inappropriate", session.Run("tap Review"));
+
+            // No reply from the service: the check-in does nothing and can be tried again.
+            AppSession.StopServer();
+            var screen = session.Run("tap Check-in");
+            Assert.DoesNotContain("crashed", screen);
+            Assert.DoesNotContain("\"Check-in\" (disabled)", screen);
         }
 
         [Fact]
@@ -57,6 +65,11 @@ namespace Welnonor.Tests
         public void BoardAndWhoIsHere_ListPeople_TapOpensProfile()
         {
             var session = AppSession.Start();
+            // A place that another client saved without an address, and Giulia follows, has nobody here.
+            var giulia = AppSession.SignInAs("giulia.bianchi@example.com", "password2");
+            var saved = JObject.Parse(AppSession.Call(HttpMethod.Post, "catalog/asset/save", (string)giulia["access_token"], "{\"Name\":\"Festa di Paese\"}"));
+            var place = (string)JObject.Parse((string)saved["Message"])["AssetGuid"];
+            AppSession.Call(HttpMethod.Get, $"catalog/asset/setaccountrelationship/{place}/{giulia["account_guid"]}/Favorite", (string)giulia["access_token"]);
             var board = session.Run("tap Caffè della Piazza", "tap Check-in", "tap Announcements");
             Assert.StartsWith("=== PlacePeoplePage: Announcements", board);
             Assert.True(board.IndexOf("Mario Rossi") > 0 && board.IndexOf("Mario Rossi") < board.IndexOf("Giulia Bianchi"));
@@ -66,6 +79,10 @@ namespace Welnonor.Tests
             Assert.StartsWith("=== PlacePeoplePage: Who is here", here);
             Assert.Contains("Row: Image male_default_48dp.png | Giulia Bianchi", here);
             Assert.Contains("Giulia Bianchi", session.Run("tap Giulia Bianchi"));
+            // The place without an address.
+            here = session.Run("tap Festa di Paese", "tap Who is here");
+            Assert.DoesNotContain("crashed", here);
+            Assert.StartsWith("=== PlacePeoplePage: Who is here", here);
         }
 
         [Fact]

@@ -25,17 +25,17 @@ namespace Welnonor.Tests
         {
             var session = AppSession.Start();
             Assert.Contains("Toast (Info) Enter Asset Name", session.Run("tap ic_add_white_24dp", "tap Save"));
-            var fillForm = new[] { "type 2 = Pizzeria Nuova", "tap Select main group category", "search Search = Food", "tap Food & Drink",
+            var fillForm = new[] { "type 2 = Pizzeria #1", "tap Select main group category", "search Search = Food", "tap Food & Drink",
                 "tap Select secondary group category (optional)", "type Search =", "tap Restaurant" };
             session.Run(fillForm);
 
             var list = session.Run("tap Save");
             Assert.Contains("Toast (Info) Asset has been saved!", list);
             Assert.Contains("List of 4", list);
-            Assert.Contains("Pizzeria Nuova", list);
+            Assert.Contains("Pizzeria #1", list);
 
             var form = session.Run("tap ic_add_white_24dp");
-            Assert.DoesNotContain("Pizzeria Nuova", form);
+            Assert.DoesNotContain("Pizzeria #1", form);
             session.Run(fillForm);
             Assert.Contains("Toast (Info) The selected place is already taken", session.Run("tap Save"));
         }

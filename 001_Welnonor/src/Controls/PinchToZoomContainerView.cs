@@ -14,7 +14,7 @@ namespace Welnonor.Controls
         /// the other left behind.
         /// </summary>
         private double _startScale;
-        private double _currentScale;
+        private double _currentScale = 1;
         private double _offsetX;
         private double _offsetY;
         private double _startX;

@@ -27,7 +27,7 @@ namespace Welnonor.Services
         const string ENDPOINT_POST_ACCOUNT_PROFILE = "account/save";
         const string ENDPOINT_POST_ACCOUNT_AVATAR = "account/uploadavatar";
         const string ENDPOINT_POST_ACCOUNT_REGISTER = "account/register";
-        const string ENDPOINT_GET_ACCOUNT_ACCOUNTGUID = "account/getaccountguid/{0}/{1}";
+        const string ENDPOINT_POST_ACCOUNT_ACCOUNTGUID = "account/getaccountguid";
         const string ENDPOINT_GET_ACCOUNT_KEEPONLINE = "account/keeponline";
         const string ENDPOINT_POST_ACCOUNT_LASTLOCATION = "account/setlastlocation/{0}";
         const string ENDPOINT_GET_ACCOUNT_FIND = "account/find/{0}/{1}/{2}/{3}";
@@ -73,10 +73,11 @@ namespace Welnonor.Services
 
         public async Task<ResponseModel> GetAccountGuidAsync(string emailOrPhoneNumber, string password)
         {
-            RestService<string> restService = new RestService<string>(_oAuthServerConfiguration, _accessToken);
-            string absoluteUri = _oAuthServerConfiguration.GetAbsoluteUri(ENDPOINT_GET_ACCOUNT_ACCOUNTGUID).Fmt(emailOrPhoneNumber.Encode(), password.Encode());
+            RestService<Dictionary<string, string>> restService = new RestService<Dictionary<string, string>>(_oAuthServerConfiguration, _accessToken);
+            string absoluteUri = _oAuthServerConfiguration.GetAbsoluteUri(ENDPOINT_POST_ACCOUNT_ACCOUNTGUID);
 
-            return await restService.GetAsync(absoluteUri);
+            // The credentials go in the body, never in the path, which servers and proxies log.
+            return await restService.PostAsync(absoluteUri, new Dictionary<string, string> { { "emailOrPhoneNumber", emailOrPhoneNumber }, { "password", password } });
         }
 
         public async Task<ResponseModel> RegisterAccountAsync(AccountRegistrationModel registerModel)

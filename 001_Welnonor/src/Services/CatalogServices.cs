@@ -68,11 +68,12 @@ namespace Welnonor.Services
         public async Task<bool> ExistsAssetAsync(AssetModel asset, decimal distance)
         {
             var endPoint = _oAuthServerConfiguration
-                .GetAbsoluteUri(ENDPOINT_POST_ASSET_EXISTS).Fmt(asset.Name, distance);
+                .GetAbsoluteUri(ENDPOINT_POST_ASSET_EXISTS).Fmt(asset.Name.Encode(), distance.ToString(CultureInfo.InvariantCulture));
 
-            // The name and distance travel in the path, while only the address is posted as the
-            // body. True means the service answered 2000; every other outcome, including no reply,
-            // is false.
+            // The name (encoded, as it may hold '#', '?' or '/') and the distance (with a dot on
+            // every locale) travel in the path, while only the address is posted as the body.
+            // True means the service answered 2000; every other outcome, including no reply, is
+            // false.
             var response = await new RestService<AddressModel>(_oAuthServerConfiguration, _accessToken).PostAsync(endPoint, asset.Address);
             return (response != null && response.Code == ResponseCode.OK);
         }

@@ -8,6 +8,8 @@ using Welnonor.Core.Extensions;
 using Welnonor.ViewModels.Base;
 using Welnonor.Core.Services;
 using Welnonor.Configuration;
+using Welnonor.Core.Constants;
+using Xamarin.Forms;
 
 namespace Welnonor.ViewModels
 {
@@ -87,16 +89,25 @@ namespace Welnonor.ViewModels
 		#region Methods
 		public async Task LoadDataAsync()
 		{
-			// IsBusy is set before the call; if the service throws, it is never reset and both
-			// commands stay disabled.
+			// IsBusy is set before the call and cleared whatever happens; a failure is reported
+			// through ExceptionOccurred instead of escaping from the commands.
 			IsBusy = true;
 
-			var catalogServices = new CatalogServices(App.ServerConfiguration, App.Current.AccessToken);
-			// The query is encoded before it is sent; a null query is passed as null.
-			var categories = await catalogServices.GetCategoriesAsync(SearchQuery?.Encode(), ParentCategoryId);
-			Categories = new ObservableCollection<CategoryModel>(categories);
-
-			IsBusy = false;
+			try
+			{
+				var catalogServices = new CatalogServices(App.ServerConfiguration, App.Current.AccessToken);
+				// The query is encoded before it is sent; a null query is passed as null.
+				var categories = await catalogServices.GetCategoriesAsync(SearchQuery?.Encode(), ParentCategoryId);
+				Categories = new ObservableCollection<CategoryModel>(categories);
+			}
+			catch (Exception ex)
+			{
+				MessagingCenter.Send<BaseViewModel, Exception>(this, DefaultMessagesKey.ExceptionOccurred, ex);
+			}
+			finally
+			{
+				IsBusy = false;
+			}
 		}
 		#endregion
 

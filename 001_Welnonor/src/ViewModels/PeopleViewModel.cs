@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
@@ -8,6 +9,7 @@ using Welnonor.ViewModels.Base;
 using Welnonor.Services;
 using Welnonor.Views;
 
+using Welnonor.Core.Constants;
 using Welnonor.Core.Extensions;
 using Welnonor.Core.Interfaces;
 
@@ -108,24 +110,33 @@ namespace Welnonor.ViewModels
 
         public async System.Threading.Tasks.Task LoadAccountsAsync()
         {
-            // IsBusy is cleared only when the method completes normally; if the search throws, it
-            // stays true.
+            // IsBusy is cleared whatever happens; a failed search is reported through
+            // ExceptionOccurred instead of escaping from the commands.
             IsBusy = true;
 
-            // With no current location set, the list stays as it was.
-            if (App.Current.CurrentLocation != null)
+            try
             {
-                Services.AccountServices accountServices = new Services.AccountServices (Welnonor.App.ServerConfiguration, Welnonor.App.Current.AccessToken);
+                // With no current location set, the list stays as it was.
+                if (App.Current.CurrentLocation != null)
+                {
+                    Services.AccountServices accountServices = new Services.AccountServices (Welnonor.App.ServerConfiguration, Welnonor.App.Current.AccessToken);
 
-                List<AccountProfileModel> allAccounts = await accountServices.FindAccountsAsync 
-                    ((decimal)App.Current.CurrentLocation.Latitude, 
-                        (decimal)App.Current.CurrentLocation.Longitude, 
-                        (decimal)Configuration.AppSettings.SearchRadius, SearchQuery?.Encode());
+                    List<AccountProfileModel> allAccounts = await accountServices.FindAccountsAsync 
+                        ((decimal)App.Current.CurrentLocation.Latitude, 
+                            (decimal)App.Current.CurrentLocation.Longitude, 
+                            (decimal)Configuration.AppSettings.SearchRadius, SearchQuery?.Encode());
 
-                this.Accounts = new ObservableCollection<AccountProfileModel> (allAccounts);
+                    this.Accounts = new ObservableCollection<AccountProfileModel> (allAccounts);
+                }
             }
-
-            IsBusy = false;
+            catch (Exception ex)
+            {
+                MessagingCenter.Send<BaseViewModel, Exception>(this, DefaultMessagesKey.ExceptionOccurred, ex);
+            }
+            finally
+            {
+                IsBusy = false;
+            }
         }
 
         private void SubscribeToMessages()

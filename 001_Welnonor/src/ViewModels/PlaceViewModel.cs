@@ -396,12 +396,20 @@ namespace Welnonor.ViewModels
                     IsBusy = true;
                     SetAsRegisteredCommand.RaiseCanExecuteChanged();
 
+                    // Without a known location the distance cannot be checked, so the check-in is
+                    // refused.
+                    if (App.Current.CurrentLocation == null)
+                    {
+                        "GeolalizationIsNotAvailable".Translate().ToToast();
+                        IsBusy = false;
+                        SetAsRegisteredCommand.RaiseCanExecuteChanged();
+                        return;
+                    }
+
                     var catalogService = new CatalogServices(App.ServerConfiguration, App.Current.AccessToken);
 
                     // The check-in is refused when the server reports the place is more than 1000
                     // units away (presumably metres, matching the 1000 m map radius).
-                    // CurrentLocation must be non-null here, because this line dereferences it
-                    // without a check.
                     var distance = await catalogService.GetAssetDisanceAsync(Place.AssetGuid, (decimal)App.Current.CurrentLocation.Latitude, (decimal)App.Current.CurrentLocation.Longitude);
                     if (distance > 1000)
                     {
@@ -417,9 +425,9 @@ namespace Welnonor.ViewModels
                     }
 
                     var response = await catalogService.SetAccountAssetInteractionAsync(Place.AssetGuid, App.Current.CurrentAccount.AccountGuid, AccountEntityInteractionType.Registration);
-                    // Only these two codes are handled. Any other code leaves IsRegistredHere
-                    // unchanged and shows no message.
-                    switch (response.Code)
+                    // Only these two codes are handled. Any other code, or no reply, leaves
+                    // IsRegistredHere unchanged and shows no message.
+                    switch (response?.Code)
                     {
                         case ResponseCode.OK:
                             {
@@ -867,8 +875,9 @@ namespace Welnonor.ViewModels
         public async Task LoadPeopleOnPlaceAsync()
         {
             // ViewType selects the data source; any value other than "board" or "whoIsHere" leaves
-            // People unchanged.
-            if (ViewType == "board")
+            // People unchanged, as does a board without a known location or a place without an
+            // address.
+            if (ViewType == "board" && App.Current.CurrentLocation != null)
             {
                 // A period of 0 is passed to the board query unchanged.
                 var period = 0;
@@ -883,10 +892,9 @@ namespace Welnonor.ViewModels
 
                 People = new ObservableCollection<AccountProfileModel>(people);
             }
-            else if (ViewType == "whoIsHere")
+            else if (ViewType == "whoIsHere" && Place.Address != null)
             {
-                // Visitors are searched within 1000 of the place's stored address, which must be
-                // non-null here.
+                // Visitors are searched within 1000 of the place's stored address.
                 var distanceToMax = 1000;
 
                 var accountsServices = new AccountServices(App.ServerConfiguration, App.Current.AccessToken);

@@ -590,7 +590,7 @@ namespace Welnonor.ViewModels
             }
 
 
-            // Reset here because it is only recomputed when the followers tab loads.
+            // Reset here until LoadDataAsync asks the server again.
             AlreadyFollowAccount = false; 
 
             FavoritePlaces?.Clear();
@@ -802,6 +802,9 @@ namespace Welnonor.ViewModels
             // Setting the index loads the favourite places tab through the SelectedTabIndex
             // setter, as long as the index was not already 0.
             SelectedTabIndex = 0;  
+            // Asked at once, so the follow button is right before the followers tab is visited.
+            if (!IsCurrentAccount)
+                AlreadyFollowAccount = await new AccountServices(App.ServerConfiguration, App.Current.AccessToken).AlreadyFollowAccountAsync(Account.AccountGuid);
         }
 
         void SubscribeToMessages()

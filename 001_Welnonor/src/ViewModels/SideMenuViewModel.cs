@@ -108,8 +108,7 @@ namespace Welnonor.ViewModels
             menu.Add(new SideMenuItem() { Name = "PeoplePage", Text = "People".Translate(), IconName = "ic_people_black_24dp.png", TargetPageType = typeof(PeoplePage) });
 			menu.Add(new SideMenuItem() { Name = "NotificationPage", Text = "Notifications".Translate(), IconName = "ic_notifications_black_24dp.png", TargetPageType = typeof(NotificationPage) });
 			menu.Add(new SideMenuItem() { Name = "ProfilePage", Text = "MyProfile".Translate(), IconName = "ic_account_circle_black_24dp.png", TargetPageType = typeof(ProfilePage) });
-			// This entry targets ProfilePage.
-			menu.Add(new SideMenuItem() { Name = "SettingsPage", Text = "Settings".Translate(), IconName = "ic_settings_black_24dp.png", TargetPageType = typeof(ProfilePage) });
+			menu.Add(new SideMenuItem() { Name = "SettingsPage", Text = "Settings".Translate(), IconName = "ic_settings_black_24dp.png", TargetPageType = typeof(SettingsPage) });
 			menu.Add(new SideMenuItem() { Name = "AboutPage", Text = "About".Translate(), IconName = "ic_info_black_24dp.png", TargetPageType = typeof(AboutPage) });
 			// Logout has no page to open, so TargetPageType is null; code that opens pages from
 			// this list must allow for that.

@@ -16,7 +16,7 @@ namespace Welnonor.Views
 		public NotificationPage()
 		{
 			// Set before InitializeComponent so bindings in the XAML resolve against this context.
-			BindingContext = App.VmLocator.VmAbout;
+			BindingContext = App.VmLocator.VmNotifications;
 			// The navigation bar is hidden only when the platform string is exactly "Android" and
 			// shown everywhere else.
 			NavigationPage.SetHasNavigationBar (this, Device.RuntimePlatform != "Android");

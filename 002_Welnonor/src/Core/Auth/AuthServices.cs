@@ -21,7 +21,7 @@ namespace Welnonor.Core.Auth
 			var requestmessage = tokenRequest.ToRequestMessage(_oAuthServerConfiguration.TokenUri);
             // CancellationToken.None keeps the continuation running even after a failure, so every
             // outcome maps to a token or null.
-            var accessTokenResponse = await _httpClient.SendAsync(requestmessage).ContinueWith(t => 
+            var accessTokenResponse = await _httpClient.SendAsync(requestmessage, cancellationToken).ContinueWith(t => 
             {
                 if (t.IsCompleted && !t.IsFaulted && !t.IsCanceled && t.Result.StatusCode == System.Net.HttpStatusCode.OK)
                 {
