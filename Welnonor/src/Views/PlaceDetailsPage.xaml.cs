@@ -44,7 +44,7 @@ namespace Welnonor.Views
             // model only after this call.
             InitializeComponent();
 
-            // The item templates live in PlaceDetailsPage.2.xaml.cs as private properties.
+            // The item templates live in PlaceDetailsPage.ItemTemplates.xaml.cs as private properties.
             listViewImages.ItemTemplate = ImageItemTemplate;
             listViewReviews.ItemTemplate = ReviewItemTemplate;
 

@@ -24,7 +24,7 @@ namespace Welnonor.Views
 			ViewModel.ClearData();
 			InitializeComponent();
 
-			// The pictures, following and followers templates come from the loaders in ProfilePage.3.xaml.cs.
+			// The pictures, following and followers templates come from the loaders in ProfilePage.TemplateLoaders.xaml.cs.
 			listPictures.ItemTemplate = new DataTemplate(() => new ThumbImageTemplateLoader().LoadDataTemplate());
 			listFollowings.ItemTemplate = new DataTemplate(() => new FollowingTemplateLoader { root = this }.LoadDataTemplate());
 			listFollowers.ItemTemplate = new DataTemplate(() => new AccountTemplateLoader { root = this }.LoadDataTemplate());

@@ -8,7 +8,7 @@ namespace Welnonor.Views
 {
     public partial class ProfilePage : ContentPage
     {
-        private sealed partial class ThumbImageTemplateLoader
+        private sealed class ThumbImageTemplateLoader
         {
             internal object LoadDataTemplate()
             {
@@ -36,7 +36,7 @@ namespace Welnonor.Views
                 var removeText = new TranslateExtension { Text = "Remove" };
                 // The label is translated once when the cell is built, so it does not follow a
                 // language change until the template is loaded again.
-                removeItem.Text = (string)((IMarkupExtension)removeText).ProvideValue(null);
+                removeItem.Text = (string)removeText.ProvideValue(null);
                 removeItem.Icon = "ic_delete_white_24dp.png";
                 // Resolving the page by its XAML name lets each row bind to the page's view model
                 // rather than the row item, since a cell's own binding context is the followed
