@@ -29,7 +29,7 @@ namespace Welnonor.Services
         private const string ENDPOINT_GET_ASSET_ACCOUNT_SET_INTERACTION = "catalog/asset/setaccountinteraction/{0}/{1}/{2}";
         private const string ENDPOINT_GET_ASSET_DISTANCE = "catalog/asset/getdistance/{0}/{1}/{2}";
         private const string ENDPOINT_POST_ASSET_COMMENT_ADD = "catalog/asset/review/add";
-        private const string ENDPOINT_POST_ASSET_COMMENT_DEL = "catalog/asset/review/delete/{0}";
+        private const string ENDPOINT_DELETE_ASSET_COMMENT = "catalog/asset/review/delete/{0}";
         private const string ENDPOINT_GET_ASSET_COMMENT_EXISTS = "catalog/asset/review/exists/{0}/{1}";
         private const string ENDPOINT_GET_ASSET_COMMENTS = "catalog/asset/reviews/{0}";
         private const string ENDPOINT_GET_ASSET_PICTURES = "catalog/asset/pictures/{0}/{1}";
@@ -216,7 +216,7 @@ namespace Welnonor.Services
         public async Task<bool> DeleteAssetReviewAsync(PostModel post)
         {
             var endpoint = _oAuthServerConfiguration
-                .GetAbsoluteUri(ENDPOINT_POST_ASSET_COMMENT_DEL).Fmt(post.Id);
+                .GetAbsoluteUri(ENDPOINT_DELETE_ASSET_COMMENT).Fmt(post.Id);
 
             // Only the post's Id is sent, in the path; the rest of the post is not used.
             var response = await new RestService<int>(_oAuthServerConfiguration, _accessToken).DeleteAsync(endpoint);

@@ -69,7 +69,7 @@ namespace Welnonor.ViewModels
         private RelayCommand _submitRatingAssetCommand;
         private RelayCommand _showReviewEditorCommand;
         private RelayCommand _submitReviewCommand;
-        private RelayCommand<string> _showBoardPeopleCommand;
+        private RelayCommand<string> _showPeopleOnPlaceCommand;
         private RelayCommand _pickOrTakePhotoCommand;
         private RelayCommand _selectMainPlaceCategoryCommand;
         private RelayCommand _selectSecondaryPlaceCategoryCommand;
@@ -459,7 +459,7 @@ namespace Welnonor.ViewModels
         {
             get
             {
-                return _showBoardPeopleCommand ?? (_showBoardPeopleCommand = new RelayCommand<string>(viewType =>
+                return _showPeopleOnPlaceCommand ?? (_showPeopleOnPlaceCommand = new RelayCommand<string>(viewType =>
                 {
                     var page = new PlacePeoplePage(Place, viewType);
 
@@ -527,8 +527,8 @@ namespace Welnonor.ViewModels
                         HUD hud = new HUD("Saving".Translate());
                         try
                         {
-                            var catalogService = new MediaServices(App.ServerConfiguration, App.Current.AccessToken);
-                            var response = await catalogService.UploadMediaAsync(media, App.Current.CurrentAccount.AccountGuid, Place.AssetGuid);
+                            var mediaServices = new MediaServices(App.ServerConfiguration, App.Current.AccessToken);
+                            var response = await mediaServices.UploadMediaAsync(media, App.Current.CurrentAccount.AccountGuid, Place.AssetGuid);
                             if (response != null && response.Code == ResponseCode.OK)
                             {
                                 var picture = response.DeserializeTo<PictureModel>();
@@ -879,15 +879,15 @@ namespace Welnonor.ViewModels
             // address.
             if (ViewType == "board" && App.Current.CurrentLocation != null)
             {
-                // A period of 0 is passed to the board query unchanged.
-                var period = 0;
+                // A distance of 0 is passed to the board query unchanged.
+                var distance = 0;
 
                 var catalogService = new CatalogServices(App.ServerConfiguration, App.Current.AccessToken);
                 var people = await catalogService.GetAssetBoardAsync(
                     Place.AssetGuid,
                     (decimal)App.Current.CurrentLocation.Latitude,
                     (decimal)App.Current.CurrentLocation.Longitude,
-                    period,
+                    distance,
                     SearchPeopleQuery?.Encode());
 
                 People = new ObservableCollection<AccountProfileModel>(people);

@@ -552,7 +552,7 @@ namespace Welnonor.ViewModels
                            // Opens the place that the review belongs to, not the review itself.
                            _navigationService.NavigateTo("PlaceDetailsPage", review.Asset);
 
-                       }, account => true));
+                       }, review => true));
             }
         }
 

@@ -18,10 +18,10 @@ namespace Welnonor.Core.Auth
         /// </summary>
         async Task<AccessToken> ExecuteAccessTokenRequest(TokenRequest tokenRequest, CancellationToken cancellationToken)
 		{
-			var requestmessage = tokenRequest.ToRequestMessage(_oAuthServerConfiguration.TokenUri);
+			var requestMessage = tokenRequest.ToRequestMessage(_oAuthServerConfiguration.TokenUri);
             // CancellationToken.None keeps the continuation running even after a failure, so every
             // outcome maps to a token or null.
-            var accessTokenResponse = await _httpClient.SendAsync(requestmessage, cancellationToken).ContinueWith(t => 
+            var accessTokenResponse = await _httpClient.SendAsync(requestMessage, cancellationToken).ContinueWith(t => 
             {
                 if (t.IsCompleted && !t.IsFaulted && !t.IsCanceled && t.Result.StatusCode == System.Net.HttpStatusCode.OK)
                 {
@@ -44,8 +44,8 @@ namespace Welnonor.Core.Auth
 		{
 			var restService = new RestService<string>(_oAuthServerConfiguration, accessToken);
             // The refresh token is filled into the configured path template.
-            var resultado = await restService.DeleteAsync(_oAuthServerConfiguration.DeleteRefreshToken.Fmt(accessToken.RefreshToken));
-			return (resultado != null && resultado.Code == Models.Response.ResponseCode.OK);
+            var response = await restService.DeleteAsync(_oAuthServerConfiguration.DeleteRefreshTokenUri.Fmt(accessToken.RefreshToken));
+			return (response != null && response.Code == Models.Response.ResponseCode.OK);
 		}
 
 		OAuthServerConfiguration _oAuthServerConfiguration;

@@ -11,7 +11,7 @@ namespace Welnonor.Core.Auth
 		{
 			BaseUrl = new Uri(baseUrl);
 			TokenUri = new Uri(tokenUri);
-			DeleteRefreshToken = deleteRefreshTokenUri;
+			DeleteRefreshTokenUri = deleteRefreshTokenUri;
 			ClientId = clientId;
 			ClientSecret = clientSecret;
 			ServerTimeout = serverTimeout;
@@ -24,7 +24,7 @@ namespace Welnonor.Core.Auth
 		/// <summary>
 		/// Format template with a placeholder that takes the refresh token.
 		/// </summary>
-		public string DeleteRefreshToken { get; private set; }
+		public string DeleteRefreshTokenUri { get; private set; }
 
 		public string ClientId { get; private set; }
 

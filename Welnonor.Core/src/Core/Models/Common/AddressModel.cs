@@ -64,22 +64,22 @@ namespace Welnonor.Core.Models.Common
                 return string.Format("{0}, {1}", address.City, address.CountryCode);
 
             decimal val = new decimal();
-            var measure = string.Empty;
+            var format = string.Empty;
 
             if (distance > 0 && distance < 1000)
             {
                 val = distance;
-                measure = "{0:N0} mt";
+                format = "{0:N0} mt";
             }
             else
             {
                 // Distances of 1000 and above switch to kilometres with two decimals, and so do
                 // negative ones: 2500 becomes 2.5.
                 val = distance / 1000;
-                measure = "{0:N2} km";
+                format = "{0:N2} km";
             }
 
-            return string.Format("{0}, {1} ({2})", address.City, address.CountryCode, measure.Fmt(new object[] { val })).Trim();
+            return string.Format("{0}, {1} ({2})", address.City, address.CountryCode, format.Fmt(new object[] { val })).Trim();
         }
     }
 }
