@@ -41,7 +41,6 @@ namespace Welnonor.Services
 
         #endregion
 
-        private const int ResponseCode_Success = 2000;
 
         public AccountServices(OAuthServerConfiguration oAuthServerConfiguration, AccessToken accessToken) : base(oAuthServerConfiguration, accessToken)
         { }
@@ -55,7 +54,7 @@ namespace Welnonor.Services
 
             ResponseModel responseModel = await restService.GetAsync(absoluteUri);
 
-            if (responseModel != null && (int)responseModel.Code == ResponseCode_Success)
+            if (responseModel != null && responseModel.Code == ResponseCode.OK)
             {
                 accountProfile = responseModel.DeserializeTo<AccountProfileModel>();
             }
@@ -127,7 +126,7 @@ namespace Welnonor.Services
 
             List<AccountProfileModel> accounts = new List<AccountProfileModel>();
 
-            if (responseModel != null && (int)responseModel.Code == ResponseCode_Success)
+            if (responseModel != null && responseModel.Code == ResponseCode.OK)
             {
                 accounts = responseModel.DeserializeTo<List<AccountProfileModel>>();
             }
@@ -161,7 +160,7 @@ namespace Welnonor.Services
 
             List<AssetModel> favoriteList = new List<AssetModel>();
 
-            if (responseModel != null && (int)responseModel.Code == ResponseCode_Success)
+            if (responseModel != null && responseModel.Code == ResponseCode.OK)
             {
                 favoriteList = responseModel.DeserializeTo<List<AssetModel>>();
             }
@@ -178,7 +177,7 @@ namespace Welnonor.Services
 
             List<AccountProfileModel> followingList = new List<AccountProfileModel>();
 
-            if (responseModel != null && (int)responseModel.Code == ResponseCode_Success)
+            if (responseModel != null && responseModel.Code == ResponseCode.OK)
             {
                 followingList = responseModel.DeserializeTo<List<AccountProfileModel>>();
             }
@@ -195,7 +194,7 @@ namespace Welnonor.Services
 
             List<AccountProfileModel> followerList = new List<AccountProfileModel>();
 
-            if (responseModel != null && (int)responseModel.Code == ResponseCode_Success)
+            if (responseModel != null && responseModel.Code == ResponseCode.OK)
             {
                 followerList = responseModel.DeserializeTo<List<AccountProfileModel>>();
             }
@@ -212,7 +211,7 @@ namespace Welnonor.Services
 
             List<PostModel> commentList = new List<PostModel>();
 
-            if (responseModel != null && (int)responseModel.Code == ResponseCode_Success)
+            if (responseModel != null && responseModel.Code == ResponseCode.OK)
             {
                 commentList = responseModel.DeserializeTo<List<PostModel>>();
             }
@@ -229,7 +228,7 @@ namespace Welnonor.Services
 
             List<PictureModel> pictures = new List<PictureModel>();
 
-            if (responseModel != null && (int)responseModel.Code == ResponseCode_Success)
+            if (responseModel != null && responseModel.Code == ResponseCode.OK)
             {
                 pictures = responseModel.DeserializeTo<List<PictureModel>>();
             }
@@ -243,7 +242,7 @@ namespace Welnonor.Services
             string absoluteUri = _oAuthServerConfiguration.GetAbsoluteUri(ENDPOINT_GET_ACCOUNT_ALREADY_FOLLOW_ACCOUNT).Fmt(followingAccountGuid);
             ResponseModel responseModel = await restService.GetAsync(absoluteUri);
 
-            if (responseModel != null && (int)responseModel.Code == ResponseCode_Success)
+            if (responseModel != null && responseModel.Code == ResponseCode.OK)
             {
                 return bool.Parse(responseModel.Message);
             }
@@ -259,7 +258,7 @@ namespace Welnonor.Services
             string absoluteUri = _oAuthServerConfiguration.GetAbsoluteUri(ENDPOINT_GET_ACCOUNT_FOLLOW_ACCOUNT).Fmt(followingAccountGuid, follow);
             ResponseModel responseModel = await restService.GetAsync(absoluteUri);
 
-            return responseModel != null && (int)responseModel.Code == ResponseCode_Success;
+            return responseModel != null && responseModel.Code == ResponseCode.OK;
         }
     }
 }

@@ -40,9 +40,7 @@ namespace Welnonor.Services
                                     }
                                 };
             
-            var response = await restSrv.PostAsync(endpoint, content);
-
-            return response;
+            return await restSrv.PostAsync(endpoint, content);
         }
 
         /// <summary>

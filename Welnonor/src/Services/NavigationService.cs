@@ -64,8 +64,8 @@ namespace Welnonor.Services
                 {
                     var type = _pagesByKey[pageKey];
 
-                    var constructor = (ConstructorInfo)null;
-                    var parameters = (object[])null;
+                    ConstructorInfo constructor = null;
+                    object[] parameters = null;
 
                     if (parameter == null)
                     {

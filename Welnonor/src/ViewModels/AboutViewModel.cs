@@ -38,7 +38,7 @@ namespace Welnonor.ViewModels
 
 		public string AppCopyright
 		{
-			get { return $"{"Copyright".Translate()} {"Sample Labs Ltd"}"; }
+			get { return $"{"Copyright".Translate()} Sample Labs Ltd"; }
 		}
 			
 		#endregion

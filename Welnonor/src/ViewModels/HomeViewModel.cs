@@ -70,7 +70,7 @@ namespace Welnonor.ViewModels
 				// zero points LastLoginDateUtc is left unchanged.
 				if (accountProfile.LastRewardPoints > 0)
 				{
-					$"RewardPointsDaily".Translate().Fmt(accountProfile.LastRewardPoints).ToToast(Core.Interfaces.ToastNotificationType.Info);
+					"RewardPointsDaily".Translate().Fmt(accountProfile.LastRewardPoints).ToToast(Core.Interfaces.ToastNotificationType.Info);
 					AppSettings.LastLoginDateUtc = accountProfile.LastLoginDateUtc;
 				}
 			}

@@ -89,7 +89,7 @@ namespace Welnonor.ViewModels
             get
             {
                 return _viewAccountProfileCommand ??
-                    (_viewAccountProfileCommand = new RelayCommand<AccountProfileModel>((AccountProfileModel account) =>
+                    (_viewAccountProfileCommand = new RelayCommand<AccountProfileModel>(account =>
                     {
                         // Null parameters, such as a cleared selection, are ignored.
                         if (account == null)

@@ -337,7 +337,7 @@ namespace Welnonor.ViewModels
 
                            if (currentPhoto != null)
                            {
-                               using(new HUD($"{"Saving".Translate()}"))
+                               using(new HUD("Saving".Translate()))
                                {
                                    var responseModel = await new AccountServices(App.ServerConfiguration , App.Current.AccessToken).UploadAvatarAsync(currentPhoto);
                                    // A null response and a failure code both lead to the warning
@@ -491,7 +491,7 @@ namespace Welnonor.ViewModels
                         Followings.Remove(followig);
                         Account.NoFollowings--;
                         MessagingService.Current.SendMessage(AppMessagesKey.ChangedCurrentAccountProfile);
-                        $"{"NowDoNotFollowThisAccount".Translate().Fmt(followig.FullName)}".ToToast();
+                        "NowDoNotFollowThisAccount".Translate().Fmt(followig.FullName).ToToast();
                     }
 
                     IsBusy = false;
@@ -655,7 +655,7 @@ namespace Welnonor.ViewModels
                             Account.NoFollowers -= 1;
                             App.Current.CurrentAccount.NoFollowings -= 1;
                             MessagingService.Current.SendMessage(AppMessagesKey.ChangedCurrentAccountProfile);
-                            $"{"NowDoNotFollowThisAccount".Translate().Fmt(Account.FullName)}".ToToast();
+                            "NowDoNotFollowThisAccount".Translate().Fmt(Account.FullName).ToToast();
                         }
                     }
                 });  
@@ -673,7 +673,7 @@ namespace Welnonor.ViewModels
                     Account.NoFollowers += 1;
                     App.Current.CurrentAccount.NoFollowings += 1;
                     MessagingService.Current.SendMessage(AppMessagesKey.ChangedCurrentAccountProfile);
-                    $"{"NowFollowThisAccount".Translate().Fmt(Account.FullName)}".ToToast();
+                    "NowFollowThisAccount".Translate().Fmt(Account.FullName).ToToast();
                 }
             }
         }
@@ -685,14 +685,14 @@ namespace Welnonor.ViewModels
             if (!ValidateModel())
                 return;
 
-            using (new HUD($"{"Saving".Translate()}"))
+            using (new HUD("Saving".Translate()))
             {
                 // The whole Account object is sent as it stands after editing.
                 var responseModel = await new AccountServices(App.ServerConfiguration, App.Current.AccessToken).SaveAccountProfileAsync(Account);
                 if (responseModel != null && responseModel.Code == ResponseCode.OK)
                 {
                     MessagingService.Current.SendMessage(AppMessagesKey.ChangedCurrentAccountProfile);
-                    $"{"Saved".Translate()}".ToToast();
+                    "Saved".Translate().ToToast();
                 }
                 else
                 {
@@ -713,13 +713,13 @@ namespace Welnonor.ViewModels
         {
             if (Account.FirstName.IsEmpty() )
             {
-                $"{"EnterFirstName".Translate()}".ToToast();
+                "EnterFirstName".Translate().ToToast();
                 return false;
             }
 
             if (Account.LastName.IsEmpty() )
             {
-                $"{"EnterLastName".Translate()}".ToToast();
+                "EnterLastName".Translate().ToToast();
                 return false; 
             }
 
@@ -727,7 +727,7 @@ namespace Welnonor.ViewModels
             // both are accepted.
             if(Account.Email.IsEmpty() && Account.PhoneNumber.IsEmpty())
             {
-                $"{"EnterEmailOrProneNumber".Translate()}".ToToast();  
+                "EnterEmailOrProneNumber".Translate().ToToast();  
                 return false;
             }
 
@@ -735,7 +735,7 @@ namespace Welnonor.ViewModels
             // phone number passes.
             if (!Account.Email.IsEmpty() && !Account.Email.IsValidEmail())
             {
-                $"{"EnteredEmailIsNotValid".Translate()}".ToToast();
+                "EnteredEmailIsNotValid".Translate().ToToast();
                 return false;
             }
 

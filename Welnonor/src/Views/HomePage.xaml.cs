@@ -44,7 +44,7 @@ namespace Welnonor.Views
             if (!_hasInitialized)
             {
                 _hasInitialized = true;
-                using (var hud = new Helpers.HUD("Loading".Translate()))
+                using (new HUD("Loading".Translate()))
                 {
                     // Account is retrieved before location, awaited in order; the hud is disposed
                     // when both finish or either throws.

@@ -12,7 +12,7 @@ namespace Welnonor.Views
 
         public ImagePage(PictureModel picture)
         {
-            NavigationPage.SetHasNavigationBar(this, Device.RuntimePlatform != "Android");
+            NavigationPage.SetHasNavigationBar(this, Device.RuntimePlatform != Device.Android);
             // The view model comes from the shared locator, so setting CurrentPicture affects
             // every view bound to VmImages.
             BindingContext = App.VmLocator.VmImages;

@@ -19,7 +19,7 @@ namespace Welnonor.Views
 			BindingContext = App.VmLocator.VmNotifications;
 			// The navigation bar is hidden only when the platform string is exactly "Android" and
 			// shown everywhere else.
-			NavigationPage.SetHasNavigationBar (this, Device.RuntimePlatform != "Android");
+			NavigationPage.SetHasNavigationBar (this, Device.RuntimePlatform != Device.Android);
 
 			InitializeComponent ();
 

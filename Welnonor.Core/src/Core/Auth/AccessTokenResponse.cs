@@ -26,7 +26,7 @@ namespace Welnonor.Core.Auth
 			{
 				if (expires_in.HasValue)
 				{
-					return DateTime.Now.AddSeconds(Convert.ToInt32(expires_in));
+					return DateTime.Now.AddSeconds(expires_in.Value);
 				}
 				return null;
 			}

@@ -13,9 +13,9 @@ namespace Welnonor.Core.Convertes
         {
             var args = value as ItemTappedEventArgs;
             // Null or any other value throws instead of passing through.
-            if (!(value is ItemTappedEventArgs))
+            if (args == null)
             {
-                throw new ArgumentException("Expected TappedEventArgs as value", "value");
+                throw new ArgumentException("Expected ItemTappedEventArgs as value", "value");
             }
             return args.Item;
         }

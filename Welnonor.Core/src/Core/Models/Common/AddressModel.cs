@@ -63,8 +63,8 @@ namespace Welnonor.Core.Models.Common
             if (distance == 0)
                 return string.Format("{0}, {1}", address.City, address.CountryCode);
 
-            decimal val = new decimal();
-            var format = string.Empty;
+            decimal val;
+            string format;
 
             if (distance > 0 && distance < 1000)
             {
@@ -79,7 +79,7 @@ namespace Welnonor.Core.Models.Common
                 format = "{0:N2} km";
             }
 
-            return string.Format("{0}, {1} ({2})", address.City, address.CountryCode, format.Fmt(new object[] { val })).Trim();
+            return string.Format("{0}, {1} ({2})", address.City, address.CountryCode, format.Fmt(val)).Trim();
         }
     }
 }
