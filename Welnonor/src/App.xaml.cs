@@ -40,7 +40,7 @@ namespace Welnonor
             set { _currentAccount = value; }
         }
         public AddressModel CurrentLocation { get; set; }
-        public static OAuthServerConfiguration ServerConfiguration => _serverAuthConfiguration ?? (_serverAuthConfiguration = new OAuthServerConfiguration(AppConfiguration.WebServiceBaseUrl,AppConfiguration.AccessTokenUri,AppConfiguration.DeleteRefreshTokenUri,"YOUR_CLIENT_ID","YOUR_CLIENT_SECRET",10000));
+        public static OAuthServerConfiguration ServerConfiguration => _serverAuthConfiguration ?? (_serverAuthConfiguration = new OAuthServerConfiguration(AppConfiguration.WebServiceBaseUrl,AppConfiguration.AccessTokenUri,AppConfiguration.DeleteRefreshTokenUri,AppConfiguration.ClientId,AppConfiguration.ClientSecret,AppConfiguration.ServerTimeout));
         /// <summary>
         /// Every read goes back to the token store and blocks on the result, so this always
         /// reflects the saved account. It is null whenever AccountGuid is empty, and the screen
@@ -87,7 +87,7 @@ namespace Welnonor
             //Track Account Locations
             GeoLocator = CrossGeolocator.Current;
             // Accuracy is requested in metres.
-            GeoLocator.DesiredAccuracy = 100;
+            GeoLocator.DesiredAccuracy = AppConfiguration.GeolocationDesiredAccuracy;
             
             // Seeded from the last saved position so a location exists before the first GPS fix.
             CurrentLocation = new AddressModel()
@@ -102,7 +102,7 @@ namespace Welnonor
                 TrackAccountLocationAsync();
 
             //Keep Online between short pauses
-            Device.StartTimer(TimeSpan.FromMilliseconds(60000), () =>
+            Device.StartTimer(TimeSpan.FromMilliseconds(AppConfiguration.AccountKeepOnlineIntervall), () =>
             {
                 // This runs every 60000 ms (one minute) without awaiting. Returning true keeps the
                 // timer repeating for the app's lifetime.
@@ -114,7 +114,7 @@ namespace Welnonor
         {
             // Updates come at most every 600000 ms (10 minutes) and only after at least 200 metres
             // of movement. The handler is attached only after listening has started.
-            await GeoLocator.StartListeningAsync(600000, 200, false);
+            await GeoLocator.StartListeningAsync(AppConfiguration.GeolocationListeningMinTime, AppConfiguration.GeolocationListeningMinDistance, false);
 
             GeoLocator.PositionChanged += async (sender, e) =>
             {

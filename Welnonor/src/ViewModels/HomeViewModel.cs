@@ -103,7 +103,7 @@ namespace Welnonor.ViewModels
             };
 
             // Waits up to 10 seconds; if no position comes back, the last saved address is kept.
-            var currentPosition = await App.GeoLocator.GetPositionAsync(timeoutMilliseconds: 10000);
+            var currentPosition = await App.GeoLocator.GetPositionAsync(timeoutMilliseconds: AppConfiguration.GeolocationTimeout);
             if (currentPosition != null)
             {
                 var addressResult = await DependencyService.Get<IReverseGeocodeService>().GetAddressForLocationAsync(currentPosition.Latitude, currentPosition.Longitude);

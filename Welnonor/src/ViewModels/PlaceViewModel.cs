@@ -408,10 +408,10 @@ namespace Welnonor.ViewModels
 
                     var catalogService = new CatalogServices(App.ServerConfiguration, App.Current.AccessToken);
 
-                    // The check-in is refused when the server reports the place is more than 1000
-                    // units away (presumably metres, matching the 1000 m map radius).
+                    // The check-in is refused when the server reports the place is more than
+                    // MinimunDistanceForRegisterToAsset metres away.
                     var distance = await catalogService.GetAssetDisanceAsync(Place.AssetGuid, (decimal)App.Current.CurrentLocation.Latitude, (decimal)App.Current.CurrentLocation.Longitude);
-                    if (distance > 1000)
+                    if (distance > AppConfiguration.MinimunDistanceForRegisterToAsset)
                     {
                         "AreYouNotNearAsset".Translate().Fmt(Place.Name).ToToast();
 
@@ -675,11 +675,11 @@ namespace Welnonor.ViewModels
             {
                 var catalogService = new CatalogServices(App.ServerConfiguration, App.Current.AccessToken);
 
-                // Only new places (Id <= 0) are checked for duplicates within 1000. Edits skip the
+                // Only new places (Id <= 0) are checked for duplicates within RangeOfExistingAsset. Edits skip the
                 // check so a place is not flagged as a duplicate of itself.
                 if (Place.Id <= 0)
                 {
-                    var exists = await catalogService.ExistsAssetAsync(Place, 1000);
+                    var exists = await catalogService.ExistsAssetAsync(Place, AppConfiguration.RangeOfExistingAsset);
                     if (exists)
                     {
                         "AssetAlreadyExists".Translate().ToToast();

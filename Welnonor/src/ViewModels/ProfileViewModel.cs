@@ -801,7 +801,7 @@ namespace Welnonor.ViewModels
             IsCurrentAccount = Account == App.Current.CurrentAccount;
             // Setting the index loads the favourite places tab through the SelectedTabIndex
             // setter, as long as the index was not already 0.
-            SelectedTabIndex = 0;  
+            SelectedTabIndex = TAB_FAVORITE_PLACES;  
             // Asked at once, so the follow button is right before the followers tab is visited.
             if (!IsCurrentAccount)
                 AlreadyFollowAccount = await new AccountServices(App.ServerConfiguration, App.Current.AccessToken).AlreadyFollowAccountAsync(Account.AccountGuid);

@@ -73,7 +73,7 @@ namespace Welnonor.Views
                 var homePage = (TabbedPage) currentPage;
                 // Tab order is fixed by HomePage: index 0 is the home tab, 1 people, 2
                 // notifications; reordering its children changes what each menu entry opens.
-                homePage.CurrentPage = homePage.Children[0];
+                homePage.CurrentPage = homePage.Children[HomePage.TAB_INDEX_PLACE];
                 return;
             }
 
@@ -86,7 +86,7 @@ namespace Welnonor.Views
                 }
 
                 var homePage = (TabbedPage) currentPage;
-                homePage.CurrentPage = homePage.Children[1];
+                homePage.CurrentPage = homePage.Children[HomePage.TAB_INDEX_PEOPLE];
                 return;
             }
 
@@ -103,7 +103,7 @@ namespace Welnonor.Views
                 }
 
                 var homePage = (TabbedPage)currentPage;
-                homePage.CurrentPage = homePage.Children[2];
+                homePage.CurrentPage = homePage.Children[HomePage.TAB_INDEX_NOTIFICATION];
                 return;
             }
 
