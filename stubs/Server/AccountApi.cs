@@ -13,11 +13,11 @@ namespace Welnonor.Server;
 public static class AccountApi
 {
     const int DailyRewardPoints = 10;
-    static Store S => Api.S;
+    static Store Store => Api.Store;
 
-    static bool Taken(Acc except, string email, string phone) => S.Accounts.Any(x => x != except &&
-        (!string.IsNullOrEmpty(email) && string.Equals(x.P.Email, email, StringComparison.OrdinalIgnoreCase) ||
-         !string.IsNullOrEmpty(phone) && x.P.PhoneNumber == phone));
+    static bool Taken(Acc except, string email, string phone) => Store.Accounts.Any(x => x != except &&
+        (!string.IsNullOrEmpty(email) && string.Equals(x.Profile.Email, email, StringComparison.OrdinalIgnoreCase) ||
+         !string.IsNullOrEmpty(phone) && x.Profile.PhoneNumber == phone));
 
     public static void Map(RouteGroupBuilder api, RouteGroupBuilder user)
     {
@@ -35,15 +35,15 @@ public static class AccountApi
                     return Api.Fail("An account with this e-mail or phone number already exists.");
                 var a = new Acc
                 {
-                    Id = S.NextId(), Password = m.Password,
-                    P = new AccountProfileModel
+                    Id = Store.NextId(), Password = m.Password,
+                    Profile = new AccountProfileModel
                     {
                         AccountGuid = Guid.NewGuid().ToString(), Username = m.Username, FirstName = m.FirstName, LastName = m.LastName,
                         Gender = m.Gender, DateOfBirth = m.DateOfBirth == default ? null : m.DateOfBirth, LanguageCulture = m.LanguageCulture,
                         Email = email, PhoneNumber = phone, LastActivityDateUtc = DateTime.UtcNow
                     }
                 };
-                S.Accounts.Add(a);
+                Store.Accounts.Add(a);
                 return Api.Ok(a.Guid);
             });
         });
@@ -52,18 +52,18 @@ public static class AccountApi
         user.MapGet("account/getprofile/{guid?}", (HttpContext c, string guid) => Api.Do(() =>
         {
             var me = Api.Me(c);
-            var a = string.IsNullOrEmpty(guid) ? me : S.Account(guid);
+            var a = string.IsNullOrEmpty(guid) ? me : Store.Account(guid);
             if (a == null)
                 return Api.Fail("Unknown account.");
             if (a == me)
             {
                 var now = DateTime.UtcNow;
-                me.P.LastRewardPoints = me.P.LastLoginDateUtc.Date < now.Date ? DailyRewardPoints : 0;
-                me.P.RewardPoints += me.P.LastRewardPoints;
-                me.P.LastLoginDateUtc = me.P.LastActivityDateUtc = now;
+                me.Profile.LastRewardPoints = me.Profile.LastLoginDateUtc.Date < now.Date ? DailyRewardPoints : 0;
+                me.Profile.RewardPoints += me.Profile.LastRewardPoints;
+                me.Profile.LastLoginDateUtc = me.Profile.LastActivityDateUtc = now;
                 me.Online = true;
             }
-            return Api.Ok(S.View(a));
+            return Api.Ok(Store.View(a));
         }));
 
         user.MapPost("account/save", async (HttpContext c) =>
@@ -78,10 +78,10 @@ public static class AccountApi
                     return Api.Fail("An e-mail or a phone number is required.");
                 if (Taken(me, m.Email, m.PhoneNumber))
                     return Api.Fail("This e-mail or phone number belongs to another account.");
-                var p = me.P;
+                var p = me.Profile;
                 (p.Username, p.FirstName, p.LastName, p.Gender, p.DateOfBirth) = (m.Username ?? p.Username, m.FirstName, m.LastName, m.Gender, m.DateOfBirth);
                 (p.Email, p.PhoneNumber, p.LanguageCulture) = (m.Email, m.PhoneNumber, m.LanguageCulture ?? p.LanguageCulture);
-                return Api.Ok(S.View(me));
+                return Api.Ok(Store.View(me));
             });
         });
 
@@ -89,7 +89,7 @@ public static class AccountApi
         {
             var me = Api.Me(c);
             me.Online = true;
-            me.P.LastActivityDateUtc = DateTime.UtcNow;
+            me.Profile.LastActivityDateUtc = DateTime.UtcNow;
             return Api.Ok("true");
         }));
 
@@ -101,8 +101,8 @@ public static class AccountApi
                 if (m == null)
                     return Api.Fail("No location received.");
                 var me = Api.Me(c);
-                me.P.LastLocation = m;
-                me.P.LastActivityDateUtc = DateTime.UtcNow;
+                me.Profile.LastLocation = m;
+                me.Profile.LastActivityDateUtc = DateTime.UtcNow;
                 return Api.Ok("true");
             });
         });
@@ -112,11 +112,11 @@ public static class AccountApi
         {
             var me = Api.Me(c);
             double la = Api.Num(lat), lo = Api.Num(lon), d = Api.Num(dist);
-            return Api.Ok(S.Accounts
-                .Where(a => a != me && a.P.LastLocation != null && Store.Matches(Api.Q(q), a.P))
-                .Select(a => (a, m: Store.Distance(la, lo, a.P.LastLocation.Latitude, a.P.LastLocation.Longitude)))
+            return Api.Ok(Store.Accounts
+                .Where(a => a != me && a.Profile.LastLocation != null && Store.Matches(Api.SearchText(q), a.Profile))
+                .Select(a => (a, m: Store.Distance(la, lo, a.Profile.LastLocation.Latitude, a.Profile.LastLocation.Longitude)))
                 .Where(x => x.m <= d).OrderBy(x => x.m)
-                .Select(x => S.View(x.a, Api.Metres(x.m))).ToList());
+                .Select(x => Store.View(x.a, Api.Metres(x.m))).ToList());
         }));
 
         // The avatar also counts among the account's pictures.
@@ -128,28 +128,28 @@ public static class AccountApi
                 if (file == null)
                     return Api.Fail("No file received.");
                 var me = Api.Me(c);
-                me.P.ProfileImageUrl = Api.AddPicture(c, me, null, file.Value).M.ImageUri;
-                return Api.Ok(me.P.ProfileImageUrl);
+                me.Profile.ProfileImageUrl = Api.AddPicture(c, me, null, file.Value).Model.ImageUri;
+                return Api.Ok(me.Profile.ProfileImageUrl);
             });
         });
 
-        user.MapGet("account/getfavoriteassets/{guid}", (string guid) => Api.Do(() => Api.Ok(S.Assets
-            .Where(x => S.RelOf(x.AssetGuid, guid).HasFlag(AccountEntityRelationshipType.Favorite))
-            .Select(x => S.View(x)).ToList())));
+        user.MapGet("account/getfavoriteassets/{guid}", (string guid) => Api.Do(() => Api.Ok(Store.Assets
+            .Where(x => Store.RelOf(x.AssetGuid, guid).HasFlag(AccountEntityRelationshipType.Favorite))
+            .Select(x => Store.View(x)).ToList())));
 
-        user.MapGet("account/getreviews/{guid}", (string guid) => Api.Do(() => Api.Ok(S.Posts
+        user.MapGet("account/getreviews/{guid}", (string guid) => Api.Do(() => Api.Ok(Store.Posts
             .Where(p => p.AccountGuid == guid).OrderByDescending(p => p.CreatedOnUtc)
-            .Select(p => S.View(p, true)).ToList())));
+            .Select(p => Store.View(p, true)).ToList())));
 
-        user.MapGet("account/getpictures/{guid}", (string guid) => Api.Do(() => Api.Ok(S.Pics
-            .Where(p => p.Account == guid).OrderByDescending(p => p.M.CreatedOnUtc)
-            .Select(S.View).ToList())));
+        user.MapGet("account/getpictures/{guid}", (string guid) => Api.Do(() => Api.Ok(Store.Pics
+            .Where(p => p.Account == guid).OrderByDescending(p => p.Model.CreatedOnUtc)
+            .Select(Store.View).ToList())));
 
         user.MapGet("account/getfollowing/{guid}", (string guid) => Api.Do(() =>
-            S.Account(guid) is Acc a ? Api.Ok(a.Following.Select(S.Account).Where(x => x != null).Select(x => S.View(x)).ToList()) : Api.Fail("Unknown account.")));
+            Store.Account(guid) is Acc a ? Api.Ok(a.Following.Select(Store.Account).Where(x => x != null).Select(x => Store.View(x)).ToList()) : Api.Fail("Unknown account.")));
 
-        user.MapGet("account/getfollowers/{guid}", (string guid) => Api.Do(() => Api.Ok(S.Accounts
-            .Where(x => x.Following.Contains(guid)).Select(x => S.View(x)).ToList())));
+        user.MapGet("account/getfollowers/{guid}", (string guid) => Api.Do(() => Api.Ok(Store.Accounts
+            .Where(x => x.Following.Contains(guid)).Select(x => Store.View(x)).ToList())));
 
         user.MapGet("account/alreadyfollowaccount/{guid}", (HttpContext c, string guid) => Api.Do(() =>
             Api.Ok(Api.Me(c).Following.Contains(guid) ? "true" : "false")));
@@ -157,14 +157,14 @@ public static class AccountApi
         user.MapGet("account/followaccount/{guid}/{follow}", (HttpContext c, string guid, string follow) => Api.Do(() =>
         {
             var me = Api.Me(c);
-            var other = S.Account(guid);
+            var other = Store.Account(guid);
             if (other == null || other == me || !bool.TryParse(follow, out var yes))
                 return Api.Fail("You cannot follow this account.");
             if (yes)
                 me.Following.Add(guid);
             else
                 me.Following.Remove(guid);
-            return Api.Ok(S.View(other));
+            return Api.Ok(Store.View(other));
         }));
     }
 }

@@ -17,7 +17,7 @@ namespace Welnonor.Server;
 /// <summary>Shared helpers of the routes: the store, the lock, answers, request reading.</summary>
 public static class Api
 {
-    public static readonly Store S = new Store();
+    public static readonly Store Store = new Store();
     public static readonly int TokenLifetime =
         int.TryParse(Environment.GetEnvironmentVariable("WELNONOR_TOKEN_LIFETIME"), out var t) && t > 0 ? t : 3600;
 
@@ -36,7 +36,7 @@ public static class Api
 
     public static T Do<T>(Func<T> work)
     {
-        lock (S.Lock)
+        lock (Store.Lock)
             return work();
     }
 
@@ -56,7 +56,7 @@ public static class Api
 
     /// <summary>The account whose valid access token the call carries, or null.</summary>
     public static Acc Caller(HttpContext c) =>
-        S.Tokens.TryGetValue(BearerToken(c), out var t) && t.Expires > DateTime.UtcNow ? S.Account(t.Account) : null;
+        Store.Tokens.TryGetValue(BearerToken(c), out var t) && t.Expires > DateTime.UtcNow ? Store.Account(t.Account) : null;
 
     public static Acc Me(HttpContext c) => (Acc)c.Items["me"];
 
@@ -90,19 +90,19 @@ public static class Api
         {
             Account = owner.Guid, Asset = string.IsNullOrEmpty(asset) ? null : asset, Bytes = file.Bytes,
             Type = new FileExtensionContentTypeProvider().TryGetContentType(url, out var type) ? type : "application/octet-stream",
-            M = new Welnonor.Models.PictureModel
+            Model = new Welnonor.Models.PictureModel
             {
-                Id = S.NextId(), PictureGuid = guid, ThumbUri = url, ImageUri = url, Description = file.Name, CreatedOnUtc = DateTime.UtcNow
+                Id = Store.NextId(), PictureGuid = guid, ThumbUri = url, ImageUri = url, Description = file.Name, CreatedOnUtc = DateTime.UtcNow
             }
         };
-        S.Pics.Add(pic);
+        Store.Pics.Add(pic);
         return pic;
     }
 
     public static double Num(string s) => double.Parse(s, CultureInfo.InvariantCulture);
 
     /// <summary>A search segment as typed: the app URL-encodes it (a '+' may stand for a space).</summary>
-    public static string Q(string s) => (s ?? "").Replace('+', ' ').Trim();
+    public static string SearchText(string s) => (s ?? "").Replace('+', ' ').Trim();
 
     public static decimal Metres(double m) => Math.Round((decimal)m);
 }

@@ -18,7 +18,7 @@ if (string.IsNullOrEmpty(builder.Configuration["urls"]))
 builder.Logging.SetMinimumLevel(LogLevel.Warning);
 var app = builder.Build();
 
-Seed.Fill(Api.S);
+Seed.Fill(Api.Store);
 var api = app.MapGroup("/api");
 // Everything but the token, the availability check and registration needs a signed-in caller.
 var user = api.MapGroup("").AddEndpointFilter(async (ctx, next) =>
@@ -37,7 +37,7 @@ api.MapPost("token", async (HttpContext c) =>
     var form = await c.Request.ReadFormAsync();
     return Api.Do(() =>
     {
-        var s = Api.S;
+        var s = Api.Store;
         Acc a = null;
         if (form["grant_type"] == "password")
             a = s.ByLogin(form["username"]) is Acc x && x.Password == form["password"] ? x : null;
@@ -52,7 +52,7 @@ api.MapPost("token", async (HttpContext c) =>
         var access = Api.NewToken();
         s.Tokens[access] = (a.Guid, DateTime.UtcNow.AddSeconds(Api.TokenLifetime));
         a.Online = true;
-        a.P.LastActivityDateUtc = DateTime.UtcNow;
+        a.Profile.LastActivityDateUtc = DateTime.UtcNow;
         return Results.Text(JsonConvert.SerializeObject(new
         {
             access_token = access, refresh_token = refresh, token_type = "Bearer",
@@ -66,8 +66,8 @@ api.MapDelete("auth/deleterefreshtoken/{token}", (HttpContext c, string token) =
 {
     if (Api.Caller(c) is Acc me)
         me.Online = false;
-    Api.S.Refresh.Remove(token);
-    Api.S.Tokens.Remove(Api.BearerToken(c));
+    Api.Store.Refresh.Remove(token);
+    Api.Store.Tokens.Remove(Api.BearerToken(c));
     return Api.Ok("true");
 }));
 
@@ -86,29 +86,29 @@ user.MapPost("media/upload/{account}/{asset?}", async (HttpContext c, string acc
         var me = Api.Me(c);
         if (account != me.Guid)
             return Api.Fail("You can only upload your own pictures.");
-        if (!string.IsNullOrEmpty(asset) && Api.S.Asset(asset) == null)
+        if (!string.IsNullOrEmpty(asset) && Api.Store.Asset(asset) == null)
             return Api.Fail("Unknown place.");
         if (file == null)
             return Api.Fail("No file received.");
-        return Api.Ok(Api.S.View(Api.AddPicture(c, me, asset, file.Value)));
+        return Api.Ok(Api.Store.View(Api.AddPicture(c, me, asset, file.Value)));
     });
 });
 
 user.MapDelete("media/delete/{guid}", (HttpContext c, string guid) => Api.Do(() =>
 {
     var me = Api.Me(c);
-    var pic = Api.S.Pics.FirstOrDefault(p => p.M.PictureGuid == guid);
+    var pic = Api.Store.Pics.FirstOrDefault(p => p.Model.PictureGuid == guid);
     if (pic == null || pic.Account != me.Guid)
         return Api.Fail("Only the owner can delete this picture.");
-    Api.S.Pics.Remove(pic);
-    if (me.P.ProfileImageUrl == pic.M.ImageUri)
-        me.P.ProfileImageUrl = null;
+    Api.Store.Pics.Remove(pic);
+    if (me.Profile.ProfileImageUrl == pic.Model.ImageUri)
+        me.Profile.ProfileImageUrl = null;
     return Api.Ok("true");
 }));
 
 // The pictures themselves, as absolute URLs in ThumbUri / ImageUri / ProfileImageUrl point here.
 app.MapGet("/media/{name}", (string name) => Api.Do(() =>
-    Api.S.Pics.FirstOrDefault(p => p.M.ImageUri.EndsWith("/media/" + name)) is Pic p ? Results.Bytes(p.Bytes, p.Type) : Results.NotFound()));
+    Api.Store.Pics.FirstOrDefault(p => p.Model.ImageUri.EndsWith("/media/" + name)) is Pic p ? Results.Bytes(p.Bytes, p.Type) : Results.NotFound()));
 #endregion
 
 app.Start();

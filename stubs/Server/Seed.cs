@@ -19,7 +19,7 @@ public static class Seed
         string password, double lat, double lon) => new Acc
     {
         Id = id, Password = password,
-        P = new AccountProfileModel
+        Profile = new AccountProfileModel
         {
             AccountGuid = guid, Username = first.ToLowerInvariant(), FirstName = first, LastName = last, Gender = gender,
             Email = email, PhoneNumber = phone, DateOfBirth = new DateTime(1990, 5, id), LanguageCulture = "en-US",

@@ -9,17 +9,17 @@ namespace Welnonor.Server;
 
 public class Acc
 {
-    public AccountProfileModel P;
+    public AccountProfileModel Profile;
     public string Password;
     public int Id;
     public bool Online;
     public HashSet<string> Following = new HashSet<string>();
-    public string Guid => P.AccountGuid;
+    public string Guid => Profile.AccountGuid;
 }
 
 public class Pic
 {
-    public PictureModel M;
+    public PictureModel Model;
     public string Account, Asset, Type;
     public byte[] Bytes;
 }
@@ -53,7 +53,7 @@ public class Store
 
     /// <summary>The account signed in with this e-mail (any case) or phone number.</summary>
     public Acc ByLogin(string login) => string.IsNullOrWhiteSpace(login) ? null : Accounts.FirstOrDefault(a =>
-        string.Equals(a.P.Email, login.Trim(), StringComparison.OrdinalIgnoreCase) || a.P.PhoneNumber == login.Trim());
+        string.Equals(a.Profile.Email, login.Trim(), StringComparison.OrdinalIgnoreCase) || a.Profile.PhoneNumber == login.Trim());
 
     public AccountEntityRelationshipType RelOf(string asset, string account) =>
         Rel.TryGetValue((asset, account), out var r) ? r : AccountEntityRelationshipType.None;
@@ -61,7 +61,7 @@ public class Store
     /// <summary>The stored profile with its counters, online flag and the given distance filled in.</summary>
     public AccountProfileModel View(Acc a, decimal distance = 0)
     {
-        var p = a.P;
+        var p = a.Profile;
         p.NoFollowers = Accounts.Count(x => x.Following.Contains(a.Guid));
         p.NoFollowings = a.Following.Count;
         p.NoFavoriteAssets = Rel.Count(r => r.Key.Account == a.Guid && r.Value.HasFlag(AccountEntityRelationshipType.Favorite));
@@ -93,8 +93,8 @@ public class Store
 
     public PictureModel View(Pic p)
     {
-        p.M.Account = View(Account(p.Account));
-        return p.M;
+        p.Model.Account = View(Account(p.Account));
+        return p.Model;
     }
 
     /// <summary>Great-circle distance in metres (haversine).</summary>
