@@ -11,7 +11,7 @@ using Xunit;
 namespace Welnonor.Tests
 {
     /// <summary>
-    /// Rules the jobs rest on that need no phone.
+    /// Rules the app relies on that need no phone.
     /// </summary>
     public class RulesTests
     {

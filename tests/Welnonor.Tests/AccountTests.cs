@@ -3,7 +3,7 @@ using Xunit;
 namespace Welnonor.Tests
 {
     /// <summary>Registering, signing in and out, and the home page a signed-in account lands on.</summary>
-    public class AccountJobsTests
+    public class AccountTests
     {
         [Fact]
         public void Register_ChecksTheFormThenSignsInAsTheNewAccount()

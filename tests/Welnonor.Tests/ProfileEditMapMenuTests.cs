@@ -4,7 +4,7 @@ using Xunit;
 namespace Welnonor.Tests
 {
     /// <summary>Editing one's own profile and avatar, picking the location on the map, and the side menu.</summary>
-    public class ProfileEditMapMenuJobsTests
+    public class ProfileEditMapMenuTests
     {
         static string OpenEdit(AppSession session) => session.Run("menu", "tap My Profile", "tap Edit Profile");
 

@@ -12,7 +12,7 @@ using Xunit;
 namespace Welnonor.Tests
 {
     /// <summary>Settings, About, and the app's background work: keep-online, last location, token refresh.</summary>
-    public class SettingsAboutBackgroundJobsTests
+    public class SettingsAboutBackgroundTests
     {
         /// <summary>Mario as Giulia finds him from the point, within dist metres; null when not found.</summary>
         static AccountProfileModel MarioSeenByGiulia(string point = "41.5085797/13.3895637/100000") =>

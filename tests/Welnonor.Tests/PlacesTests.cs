@@ -4,7 +4,7 @@ using Xunit;
 namespace Welnonor.Tests
 {
     /// <summary>The places and people lists of the home page, and a new place.</summary>
-    public class PlacesJobsTests
+    public class PlacesTests
     {
         [Fact]
         public void Places_ListedWithDistances_SearchedCleared()

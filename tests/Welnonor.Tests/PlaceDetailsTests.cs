@@ -5,7 +5,7 @@ using Xunit;
 namespace Welnonor.Tests
 {
     /// <summary>A place's page: favourite, check-in, reviews, rating, people, photos and editing.</summary>
-    public class PlaceDetailsJobsTests
+    public class PlaceDetailsTests
     {
         [Fact]
         public void FavouriteAndCheckIn_ToastAndCount_AgainSoonAndTooFarToast()

@@ -5,7 +5,7 @@ using Xunit;
 namespace Welnonor.Tests
 {
     /// <summary>The People tab and the profiles: their tabs, follow / unfollow and the row actions of one's own lists.</summary>
-    public class PeopleProfileJobsTests
+    public class PeopleProfileTests
     {
         /// <summary>A profile's five counters (favourites, reviews, photos, following, followers).</summary>
         static string Counters(string screen) =>
